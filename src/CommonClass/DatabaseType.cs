@@ -1,0 +1,8 @@
+namespace CommonClass
+{
+    public enum DatabaseType
+    {
+        Access, SQLServer, Oracle
+        , Excel, DB2 
+    };
+}
