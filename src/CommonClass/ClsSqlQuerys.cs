@@ -15,6 +15,7 @@ using System.Linq.Expressions;
 using System.Net.Mail;
 using System.Net.Security;
 using System.Xml.Linq;
+using WelmeTro;
 
 namespace CommonClass
 {

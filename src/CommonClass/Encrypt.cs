@@ -27,7 +27,7 @@ namespace CommonClass
                 }
                 if (sData.Substring(0, 3) == "xxx")
                 {
-                    sData = sData.Substring(7, sData.Length - 6);
+                    sData = sData.Substring(7, sData.Length - 7);
                 }
                 else
                 {

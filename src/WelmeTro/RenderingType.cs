@@ -1,0 +1,7 @@
+namespace XBRLRenderer
+{
+    public enum RenderingType
+    {
+        ExcelRendering, HtmlRendering, Both
+    }
+}
