@@ -382,13 +382,24 @@ namespace CommonClass
                     PrimaryField = xRecord.Attribute("PrimaryField").Value;
                     SheetId = xRecord.Attribute("SheetID").Value;
 
-                    // Rows are grouped on the PAN and DateofDefault attributes themselves, not on
-                    // FieldName1/FieldName2. The two values are joined with no separator, so rows
-                    // fall in one group whenever the joined strings are equal. Skip(1) keeps every
-                    // row after the first in each group, so three matching rows yield two.
+                    // Rows are grouped on FieldName1 and FieldName2. The two values are joined with
+                    // no separator, so rows fall in one group whenever the joined strings are
+                    // equal. Skip(1) keeps every row after the first in each group, so three
+                    // matching rows yield two errors.
                     var duplicateRecords = ObjXDocStagging.Descendants("Row").Where(q => q.Attribute("PreLnkBaseId").Value == FieldPID)
-                           .GroupBy(x => x.Attribute("PAN").Value + x.Attribute("DateofDefault").Value)
+                           .GroupBy(x => x.Attribute(FieldName).Value + x.Attribute(FieldName2).Value)
                            .SelectMany(group => group.Skip(1));
+                    foreach (XElement duplicate in duplicateRecords)
+                    {
+                        iErrCount = iErrCount + 1;
+                        xmlRecordError.Root.Add(new XElement("Error",
+                            new XAttribute("ErrorNo", iErrCount.ToString()),
+                            new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetId))),
+                            new XAttribute("ColumnName", FieldName),
+                            new XAttribute("ReportedValue", duplicate.Attribute(FieldName).Value),
+                            new XAttribute("ExpectedValue", ""),
+                            new XAttribute("Description", FieldName + " should not be repeated with the same " + FieldName2 + "," + PrimaryField + ":" + duplicate.Attribute(PrimaryField).Value)));
+                    }
                 }
             }
             catch (Exception ex)

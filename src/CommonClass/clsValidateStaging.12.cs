@@ -113,6 +113,21 @@ namespace CommonClass
                     FieldPID = _objVal.Attribute("FieldPID").Value;
                     PrimaryField = _objVal.Attribute("PrimaryField").Value;
                     SheetID = _objVal.Attribute("SheetID").Value;
+
+                    // Every row after the first that repeats a PAN of this FieldPID is reported.
+                    var Duplicates = ObjXDocStagging.Descendants("Row").Where(x => x.Attribute("PreLnkBaseId").Value == FieldPID)
+                            .GroupBy(v => v.Attribute(FieldName1).Value)
+                            .SelectMany(g => g.Skip(1));
+                    foreach (XElement Duplicate in Duplicates)
+                    {
+                        iErrCount = iErrCount + 1;
+                        xmlRecordError.Root.Add(new XElement("Error", new XAttribute("ErrorNo", iErrCount),
+                            new XAttribute("Sheet", (System.Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID)))),
+                            new XAttribute("ColumnName", FieldName1),
+                            new XAttribute("ReportedValue", Duplicate.Attribute(FieldName1).Value),
+                            new XAttribute("ExpectedValue", ""),
+                            new XAttribute("Description", FieldName1 + " should not be repeated," + PrimaryField + ":" + Duplicate.Attribute(PrimaryField).Value)));
+                    }
                 }
             }
             catch (Exception ErrMsg)
