@@ -32,5 +32,28 @@ namespace Tests
             Directory.CreateDirectory(path);
             return path;
         }
+
+        /// <summary>
+        /// Runs the action in a new application domain whose settings are the tests' own with one
+        /// setting added, since the settings of this domain cannot be changed once read. The action
+        /// hands its result back through AppDomain.CurrentDomain.SetData("result", ...).
+        /// </summary>
+        public static object WithSetting(string key, string value, CrossAppDomainDelegate action)
+        {
+            string config = Path.Combine(NewFolder(), "Tests.dll.config");
+            XDocument settings = XDocument.Load(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
+            settings.Root.Element("appSettings").Add(new XElement("add", new XAttribute("key", key), new XAttribute("value", value)));
+            settings.Save(config);
+            AppDomain domain = AppDomain.CreateDomain(key, null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+            try
+            {
+                domain.DoCallBack(action);
+                return domain.GetData("result");
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
     }
 }

@@ -121,7 +121,9 @@ namespace WelmeTro
                      collection.Context = new ClsContext();
                      ctx = collection.Context;
                      contextId = ctx.PropPubStrContextID = ins.Attribute("id").Value;
-                     foreach (XElement e in ins.Elements())
+                     // Grandchildren are searched so that the segment inside the entity element is
+                     // found.
+                     foreach (XElement e in ins.Elements().Elements())
                      {
                         if (e.Name.LocalName == "segment")
                         {
