@@ -1,6 +1,7 @@
 // Stand-in for Microsoft.Office.Interop.Excel (Excel, a host program that cannot be had here):
 // opens, fills and saves .xlsx files by handing on to ClosedXML.
 using System;
+using System.IO;
 using ClosedXML.Excel;
 
 namespace Microsoft.Office.Interop.Excel
@@ -26,7 +27,9 @@ namespace Microsoft.Office.Interop.Excel
             object IgnoreReadOnlyRecommended, object Origin, object Delimiter, object Editable, object Notify, object Converter,
             object AddToMru, object Local, object CorruptLoad)
         {
-            return new Workbook(new XLWorkbook(Filename));
+            // Read through a stream: MONO_IOMAP maps the code's backslashes when a file is opened,
+            // but not in the existence check that ClosedXML makes on a path.
+            return new Workbook(new XLWorkbook(new MemoryStream(File.ReadAllBytes(Filename))));
         }
     }
 
@@ -46,7 +49,10 @@ namespace Microsoft.Office.Interop.Excel
             object CreateBackup, XlSaveAsAccessMode AccessMode, object ConflictResolution, object AddToMru, object TextCodepage,
             object TextVisualLayout, object Local)
         {
-            book.SaveAs((string)Filename);
+            using (FileStream file = File.Create((string)Filename))
+            {
+                book.SaveAs(file);
+            }
         }
 
         public void Close(object SaveChanges)
