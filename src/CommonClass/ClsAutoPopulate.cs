@@ -15,9 +15,9 @@ namespace CommonClass
         {
             try
             {
-                string stagepath = ConfigurationManager.AppSettings["RepositoryPath"] + ConfigurationManager.AppSettings["XmlDataBasePath"].ToString() + @"\" + returnID + @"\Staging.xml";
-                // CommodityMaster.xml is appended without a separator, so XmlDataBasePath must end
-                // in one.
+                // XmlDataBasePath ends in a separator, so the return id and CommodityMaster.xml are
+                // appended without another one.
+                string stagepath = ConfigurationManager.AppSettings["RepositoryPath"] + ConfigurationManager.AppSettings["XmlDataBasePath"].ToString() + returnID + @"\Staging.xml";
                 string commodityfilepath = ConfigurationManager.AppSettings["RepositoryPath"] + ConfigurationManager.AppSettings["XmlDataBasePath"] + @"CommodityMaster.xml";
 
                 XElement stage = XElement.Load(stagepath);
