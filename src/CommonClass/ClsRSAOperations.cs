@@ -7,6 +7,7 @@ using System.Xml.Linq;
 using System.IO;
 using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Math;
 namespace CommonClass
 {
     /// <summary>
@@ -107,10 +108,11 @@ namespace CommonClass
             RSAParameters publicKeyParams = rsa.ExportParameters(false);
 
             // The modulus and exponent form the RSAPublicKey sequence, which SubjectPublicKeyInfo
-            // wraps to give the "PUBLIC KEY" PEM form.
+            // wraps to give the "PUBLIC KEY" PEM form. Their bytes are unsigned, so they are read as
+            // positive integers.
             DerSequence rsaPublicKeySequence = new DerSequence(
-                new DerInteger(publicKeyParams.Modulus),
-                new DerInteger(publicKeyParams.Exponent)
+                new DerInteger(new BigInteger(1, publicKeyParams.Modulus)),
+                new DerInteger(new BigInteger(1, publicKeyParams.Exponent))
             );
 
             SubjectPublicKeyInfo publicKeyInfo = new SubjectPublicKeyInfo(
