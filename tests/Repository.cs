@@ -36,9 +36,10 @@ namespace Tests
         /// <summary>
         /// Runs the action in a new application domain whose settings are the tests' own with one
         /// setting added, since the settings of this domain cannot be changed once read. The action
-        /// hands its result back through AppDomain.CurrentDomain.SetData("result", ...).
+        /// reads the argument through AppDomain.CurrentDomain.GetData("argument") and hands its
+        /// result back through AppDomain.CurrentDomain.SetData("result", ...).
         /// </summary>
-        public static object WithSetting(string key, string value, CrossAppDomainDelegate action)
+        public static object WithSetting(string key, string value, CrossAppDomainDelegate action, object argument = null)
         {
             string config = Path.Combine(NewFolder(), "Tests.dll.config");
             XDocument settings = XDocument.Load(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
@@ -47,6 +48,7 @@ namespace Tests
             AppDomain domain = AppDomain.CreateDomain(key, null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
             try
             {
+                domain.SetData("argument", argument);
                 domain.DoCallBack(action);
                 return domain.GetData("result");
             }
