@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>Validation of staging files through the driver and the methods a caller uses alone.</summary>
-    public class ValidateStagingTests
+    public partial class ValidateStagingTests
     {
         private readonly string folder = Repository.NewFolder() + Path.DirectorySeparatorChar;
 
@@ -156,10 +156,16 @@ namespace Tests
             return errors.Root.Elements("Error").ToArray();
         }
 
+        /// <summary>A configuration row for form 1039, Section 1 rows (PreLnkBaseId 3) keyed by PAN, unless the attributes say otherwise.</summary>
         private static XElement Rule(int valType, params (string Name, string Value)[] attributes)
         {
-            return new XElement("Row", new XAttribute("FormId", "1039"), new XAttribute("ValType", valType), new XAttribute("FieldPID", "3"),
-                new XAttribute("SheetID", "15"), new XAttribute("PrimaryField", "PAN"), attributes.Select(a => new XAttribute(a.Name, a.Value)));
+            var rule = new XElement("Row", new XAttribute("FormId", "1039"), new XAttribute("ValType", valType), new XAttribute("FieldPID", "3"),
+                new XAttribute("SheetID", "15"), new XAttribute("PrimaryField", "PAN"));
+            foreach (var attribute in attributes)
+            {
+                rule.SetAttributeValue(attribute.Name, attribute.Value);
+            }
+            return rule;
         }
 
         [Fact]

@@ -237,7 +237,7 @@ namespace CommonClass
                                 iErrCount = iErrCount + 1;
                                 xmlRecordError.Root.Add(new XElement("Error",
                                                         new XAttribute("ErrorNo", iErrCount.ToString()),
-                                                        new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(FieldPID))),
+                                                        new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetId))),
                                                         new XAttribute("ColumnName", Primaryfield),
                                                         new XAttribute("ReportedValue", dt.ReportedValue),
                                                         new XAttribute("ExpectedValue", ""),

@@ -224,7 +224,7 @@ namespace CommonClass
                                 xmlRecordError.Root.Add(
                                      new XElement("Error",
                                      new XAttribute("ErrorNo", iErrCount.ToString()),
-                                     new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(FieldPID))),
+                                     new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID))),
                                      new XAttribute("ColumnName", str),
                                      new XAttribute("ReportedValue", i.ReportedValue),
                                      new XAttribute("ExpectedValue", ""),
