@@ -3,6 +3,7 @@ using System.Linq;
 using System.Xml.Linq;
 using CommonClass;
 using Xunit;
+using static Tests.ValidateStagingTests;
 
 namespace Tests
 {
@@ -10,11 +11,6 @@ namespace Tests
     public class AutoPopulateTests
     {
         private readonly string folder = Repository.NewFolder();
-
-        private static XElement Row(int preLnkBaseId, params (string Name, string Value)[] columns)
-        {
-            return new XElement("Row", new XAttribute("PreLnkBaseId", preLnkBaseId), columns.Select(c => new XAttribute(c.Name, c.Value)));
-        }
 
         private string Save(string name, XElement root)
         {

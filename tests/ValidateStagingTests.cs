@@ -12,7 +12,7 @@ namespace Tests
     {
         private readonly string folder = Repository.NewFolder() + Path.DirectorySeparatorChar;
 
-        private static XElement Row(int preLnkBaseId, params (string Name, string Value)[] columns)
+        internal static XElement Row(int preLnkBaseId, params (string Name, string Value)[] columns)
         {
             return new XElement("Row", new XAttribute("PreLnkBaseId", preLnkBaseId), columns.Select(c => new XAttribute(c.Name, c.Value)));
         }
