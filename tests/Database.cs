@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
 using System.Data.Odbc;
 using System.IO;
+using System.Linq;
 using System.Xml.Linq;
 using CommonClass;
 
@@ -72,6 +75,22 @@ namespace Tests
                 connection.Open();
                 return new OdbcCommand(query, connection).ExecuteScalar();
             }
+        }
+
+        public static long Count(string table)
+        {
+            return Convert.ToInt64(Scalar("select count(*) from " + table));
+        }
+
+        /// <summary>One column of the rows, as text.</summary>
+        public static string[] Column(IEnumerable<DataRow> rows, int column = 0)
+        {
+            return rows.Select(r => r[column].ToString()).ToArray();
+        }
+
+        public static string[] Column(DataTable table, int column = 0)
+        {
+            return Column(table.Rows.Cast<DataRow>(), column);
         }
 
         public void Dispose()

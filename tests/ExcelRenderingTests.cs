@@ -17,9 +17,7 @@ namespace Tests
         /// <summary>A copy of the example's instance under a name of the test's own, so that each test reads its own workbook.</summary>
         private static string Instance(string name)
         {
-            string path = Path.Combine(Repository.Root, "Instance", name + "_Instance.xml");
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.Copy("CRILC_Instance.xml", path, true);
+            string path = Repository.SampleInstance(name);
             File.Delete(Path.Combine(Repository.Root, "Render", "1039", name + "_Render.xlsx"));
             return path;
         }

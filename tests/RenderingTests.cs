@@ -75,9 +75,7 @@ namespace Tests
         [Fact]
         public void CRILCHtmlRenderingWritesTheOlderReport()
         {
-            string sample = Path.Combine(Repository.Root, "Instance", "Old_Instance.xml");
-            Directory.CreateDirectory(Path.GetDirectoryName(sample));
-            File.Copy(Sample, sample, true);
+            string sample = Repository.SampleInstance("Old");
 
             Assert.Equal("Old_Render.html", new ClsCustomRendering().CRILCHtmlRendering(1039, sample));
 

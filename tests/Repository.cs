@@ -25,6 +25,15 @@ namespace Tests
             return path;
         }
 
+        /// <summary>A copy of the example's instance, as Instance/&lt;name&gt;_Instance.xml under the repository; returns its full path.</summary>
+        public static string SampleInstance(string name)
+        {
+            string path = Path.Combine(Root, "Instance", name + "_Instance.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.Copy("CRILC_Instance.xml", path, true);
+            return path;
+        }
+
         /// <summary>A new empty folder under the system's temporary folder.</summary>
         public static string NewFolder()
         {

@@ -6,6 +6,7 @@ using System.Linq;
 using CommonClass;
 using WelmeTro;
 using Xunit;
+using static Tests.Database;
 
 namespace Tests
 {
@@ -16,11 +17,6 @@ namespace Tests
     public class SqlQuerysTests : IClassFixture<Database>
     {
         private readonly ClsSqlQuerys queries = new ClsSqlQuerys();
-
-        private static string[] Column(DataTable table, int column = 0)
-        {
-            return table.Rows.Cast<DataRow>().Select(r => r[column].ToString()).ToArray();
-        }
 
         /// <summary>A new table of the test's own with the given ids.</summary>
         private static string Table(string name, params int[] ids)
@@ -37,11 +33,6 @@ namespace Tests
                 }
             }
             return name;
-        }
-
-        private static long Count(string table)
-        {
-            return Convert.ToInt64(Database.Scalar("select count(*) from " + table));
         }
 
         [Fact]

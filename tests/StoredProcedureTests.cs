@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using CommonClass;
 using Xunit;
+using static Tests.Database;
 
 namespace Tests
 {
@@ -17,16 +18,6 @@ namespace Tests
         private static readonly DateTime February = new DateTime(2026, 2, 28);
 
         private readonly ClsSqlQuerys queries = new ClsSqlQuerys();
-
-        private static string[] Column(IEnumerable<DataRow> rows, int column = 0)
-        {
-            return rows.Select(r => r[column].ToString()).ToArray();
-        }
-
-        private static string[] Column(DataTable table, int column = 0)
-        {
-            return Column(table.Rows.Cast<DataRow>(), column);
-        }
 
         private static void GetTableWithTheSettings()
         {
@@ -68,7 +59,7 @@ namespace Tests
 
             queries.DeleteTable("delete_table", "scratch");
 
-            Assert.Equal(0L, Convert.ToInt64(Database.Scalar("select count(*) from scratch")));
+            Assert.Equal(0L, Count("scratch"));
             Database.Run("drop table scratch");
         }
 
