@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using WelmeTro;
 using XBRLRenderer;
@@ -87,6 +88,64 @@ namespace Tests
             {
                 Assert.Contains("<td>" + value + "</td>", html);
             }
+        }
+
+        [Fact]
+        public void AnUnindentedInstanceRendersAsTheIndentedOne()
+        {
+            new ClsCustomRendering().CRILCRendering(1039, Sample);
+            string flat = Path.Combine(Repository.Root, "Instance", "Flat_Instance.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(flat));
+            XDocument.Load(Sample).Save(flat, SaveOptions.DisableFormatting);
+
+            new ClsCustomRendering().CRILCRendering(1039, flat);
+
+            Assert.Equal(Rendered(1039, "CRILC_Render.html"), Rendered(1039, "Flat_Render.html"));
+        }
+
+        [Fact]
+        public void OneObjectRendersASecondInstanceAsANewObjectWould()
+        {
+            string again = Repository.SampleInstance("Again");
+            File.Delete(Path.Combine(Repository.Root, "Render", "1039", "Again_Render.html"));
+            var rendering = new ClsCustomRendering();
+
+            rendering.CRILCRendering(1039, Sample);
+            rendering.CRILCHtmlRenderingNew(1039, again);
+
+            Assert.Equal(Rendered(1039, "CRILC_Render.html"), Rendered(1039, "Again_Render.html"));
+        }
+
+        [Fact]
+        public void EachRowShowsOnlyTheFactsOfItsOwnContexts()
+        {
+            // Borrowers B1 and B11 in Section 1, B2 and B21 in Section 2, B3 and B31 in Section 3; only the
+            // second of each pair reports a fact, so B2's wilful-default cells stay empty.
+            var items = new List<XElement> { Context("asof_2026-03-31") };
+            foreach (var (section, id, fact) in new[] { ("LargeBorrowalAccountsMember", "1", "LegalEntityIdentifier"), ("ReportingOfTechnicallyOrPrudentiallyWrittenOffAccountsMember", "2", "BorrowerClassificationMaster"), ("ReportingOfBalanceInCurrentAccountMember", "3", "OnlyCurrentAccount") })
+            {
+                foreach (string borrower in new[] { "B" + id, "B" + id + "1" })
+                {
+                    var members = new List<XElement> { Explicit("SectionAxis", section), Typed("CustomerPermanentAccountNumberAxis", "CustomerPermanentAccountNumberDomain", "PAN-" + borrower), Typed("CustomerNameAxis", "CustomerNameDomain", "Name-" + borrower) };
+                    if (id != "3")
+                        members.AddRange(new[] { Typed("GroupBorrowerCode", "GroupBorrowerCodeDomain", "G"), Typed("GroupAxis", "GroupDomain", "Group"), Typed("IndustryCodeAxis", "IndustryCodeDomain", "IC"), Typed("IndustryNameAxis", "IndustryNameDomain", "Industry") });
+                    if (id == "1")
+                        members.Add(Explicit("OperationsAxis", "GlobalOperationsMember"));
+                    string context = "asof_2026-03-31_" + section + (id == "1" ? "_GlobalOperationsMember_" : "_") + borrower;
+                    items.Add(Context(context, members.ToArray()));
+                    if (borrower.Length == 3)
+                        items.Add(Fact(fact, context, "Fact-" + borrower));
+                }
+            }
+
+            new ClsCustomRendering().CRILCRendering(1039, Instance("Pair_Instance.xml", items.ToArray()));
+
+            string html = Rendered(1039, "Pair_Render.html");
+            foreach (string borrower in new[] { "B11", "B21", "B31" })
+            {
+                Assert.Single(Regex.Matches(html, "<td>Fact-" + borrower + "</td>"));
+            }
+            Assert.Contains("<tr><td>1</td><td>PAN-B2</td><td>Name-B2</td><td>G</td><td>Group</td><td>IC</td><td>Industry</td><td></td><td></td>", html);
         }
 
         [Fact]

@@ -106,16 +106,21 @@ namespace WelmeTro
          string contextId;
          uint totalregulatorycontext = 0;
          var xmlFile = XmlReader.Create(filePath);
+         // ReadOuterXml leaves the reader on the next node already, so no Read follows it.
+         bool positioned = false;
+         contextCollection.Clear();
 
          try
          {
-            while (xmlFile.Read())
+            while (positioned || xmlFile.Read())
             {
+               positioned = false;
                if (xmlFile.IsStartElement())
                {
                   if (xmlFile.LocalName.Equals("context"))
                   {
                      var ins = XElement.Parse(xmlFile.ReadOuterXml());
+                     positioned = true;
                      ClsContext ctx;
                      ClsCollection collection = new ClsCollection();
                      collection.Context = new ClsContext();
@@ -170,6 +175,7 @@ namespace WelmeTro
                   else if (!string.IsNullOrEmpty(contextId = xmlFile.GetAttribute("contextRef")))
                   {
                      var ins = XElement.Parse(xmlFile.ReadOuterXml());
+                     positioned = true;
                      // Contexts must come before the facts that use them. A fact whose context has
                      // not been read yet is logged and skipped, not deferred.
                      if (!contextCollection.TryGetValue(ins.Attribute("contextRef").Value, out ClsCollection collection))
@@ -501,15 +507,15 @@ namespace WelmeTro
             IEnumerable<ClsCollection> pickedCollection;
             if (clsCollection.Context.PropPubLstTypedDimDom.Count > 5)
             {
-               // Every section-1 context of the same kind whose id contains the row id without
+               // Every section-1 context of the same kind whose id ends with the row id without
                // "asof_" adds its facts to this row. Example: row "asof_D_X" looks for ids
-               // containing "D_X", which includes itself and any longer id holding that text.
-               pickedCollection = sec1Collection.Select(e => e.Value).Where(ee => ee.Context.PropPubLstTypedDimDom.Count > 5 && ee.Context.PropPubStrContextID.Contains(desiredContext));
+               // ending in "D_X", which includes itself but not "asof_D_X1".
+               pickedCollection = sec1Collection.Select(e => e.Value).Where(ee => ee.Context.PropPubLstTypedDimDom.Count > 5 && ee.Context.PropPubStrContextID.EndsWith(desiredContext));
             }
             else if (clsCollection.Context.PropPubLstTypedDimDom.Count == 0)
             {
                rowTypedDimensionData = "<tr><td> Total </td>";
-               pickedCollection = sec1Collection.Select(e => e.Value).Where(ee => ee.Context.PropPubLstTypedDimDom.Count == 0 && ee.Context.PropPubStrContextID.Contains(desiredContext));
+               pickedCollection = sec1Collection.Select(e => e.Value).Where(ee => ee.Context.PropPubLstTypedDimDom.Count == 0 && ee.Context.PropPubStrContextID.EndsWith(desiredContext));
             }
             else
                continue;

@@ -49,8 +49,7 @@ namespace WelmeTro
             foreach (ClsCollection sec2 in sec2Coll)
             {
                 // Strips "asof_" so the remaining suffix can match the same context under another
-                // prefix. For example, "asof_C7" gives "C7", which is also contained in
-                // "fromto_C7".
+                // prefix. For example, "asof_C7" gives "C7", which "fromto_C7" also ends with.
                 string desiredContext = sec2.Context.PropPubStrContextID.Replace("asof_", "");
 
                 // The array is reused for every row, so each cell is reset to empty first.
@@ -69,10 +68,6 @@ namespace WelmeTro
                     firstPart = "<tr><td>" + ++cnt + "</td>";
                     foreach (ClsDimDom dimension in sec2.Context.PropPubLstTypedDimDom)
                     {
-                        // Dimension codes index the row directly, so 1001 goes to cell 0 (PAN
-                        // Number). A code below 1001 or above 1015 falls outside the 15 cells and
-                        // throws IndexOutOfRangeException.
-                        newData[dimension.PropPubStrDimensionHashCode - 1001] = "<td>" + WebUtility.HtmlEncode(dimension.PropPubStrDomain) + "</td>";
                         switch (dimension.PropPubStrDimensionHashCode)
                         {
                             case 1001:
@@ -90,15 +85,15 @@ namespace WelmeTro
                         }
                     }
                     // Values are gathered from every context, whatever its prefix, that has more
-                    // than five typed dimensions and contains the suffix.
-                    concernedColl = sec2Collection.Select(e => e.Value).Where(ee => 5 < ee.Context.PropPubLstTypedDimDom.Count && ee.Context.PropPubStrContextID.Contains(desiredContext));
+                    // than five typed dimensions and ends with the suffix.
+                    concernedColl = sec2Collection.Select(e => e.Value).Where(ee => 5 < ee.Context.PropPubLstTypedDimDom.Count && ee.Context.PropPubStrContextID.EndsWith(desiredContext));
                 }
                 else if (sec2.Context.PropPubLstTypedDimDom.Count == 0)
                 {
                     firstPart = "<tr><td> Total </td>";
                     // The Total row draws only on "asof_" contexts without typed dimensions that
-                    // contain the suffix.
-                    concernedColl = sec2Collection.Select(e => e.Value).Where(ee => ee.Context.PropPubLstTypedDimDom.Count == 0 && ee.Context.PropPubStrContextID.StartsWith("asof_") && ee.Context.PropPubStrContextID.Contains(desiredContext));
+                    // end with the suffix.
+                    concernedColl = sec2Collection.Select(e => e.Value).Where(ee => ee.Context.PropPubLstTypedDimDom.Count == 0 && ee.Context.PropPubStrContextID.StartsWith("asof_") && ee.Context.PropPubStrContextID.EndsWith(desiredContext));
                 }
                 else
                 {
@@ -174,7 +169,7 @@ namespace WelmeTro
             foreach (ClsCollection sec3 in sec3Coll)
             {
                 string desiredContext = sec3.Context.PropPubStrContextID.Replace("asof_", "");
-                IEnumerable<ClsCollection> concernedColl = sec3Collection.Select(e => e.Value).Where(ee => ee.Context.PropPubStrContextID.Contains(desiredContext));
+                IEnumerable<ClsCollection> concernedColl = sec3Collection.Select(e => e.Value).Where(ee => ee.Context.PropPubStrContextID.EndsWith(desiredContext));
                 for (int i = 0; i < fieldsCnt; i++)
                 {
                     newData[i] = "<td></td>";
@@ -191,15 +186,15 @@ namespace WelmeTro
                         // Here 1001 goes to cell 0 and 1002 to cell 1.
                         newData[dimension.PropPubStrDimensionHashCode - 1001] = "<td>" + WebUtility.HtmlEncode(dimension.PropPubStrDomain) + "</td>";
                     }
-                    // Detail values come from any context with two typed dimensions that contains
+                    // Detail values come from any context with two typed dimensions that ends with
                     // the suffix, whatever its prefix.
-                    concernedColl = sec3Collection.Select(e => e.Value).Where(ee => 2 == ee.Context.PropPubLstTypedDimDom.Count && ee.Context.PropPubStrContextID.Contains(desiredContext));
+                    concernedColl = sec3Collection.Select(e => e.Value).Where(ee => 2 == ee.Context.PropPubLstTypedDimDom.Count && ee.Context.PropPubStrContextID.EndsWith(desiredContext));
                 }
                 else if (sec3.Context.PropPubLstTypedDimDom.Count == 0)
                 {
                     sbData.Append("<tr>");
                     sbData.Append("<td>Total</td>");
-                    concernedColl = sec3Collection.Select(e => e.Value).Where(ee => ee.Context.PropPubLstTypedDimDom.Count == 0 && ee.Context.PropPubStrContextID.StartsWith("asof_") && ee.Context.PropPubStrContextID.Contains(desiredContext));
+                    concernedColl = sec3Collection.Select(e => e.Value).Where(ee => ee.Context.PropPubLstTypedDimDom.Count == 0 && ee.Context.PropPubStrContextID.StartsWith("asof_") && ee.Context.PropPubStrContextID.EndsWith(desiredContext));
                 }
                 else
                 {
@@ -270,7 +265,6 @@ namespace WelmeTro
                 // context matches only IDs ending in that ID, while "asof_X" also gathers values
                 // from "fromto_X".
                 string desiredContext = sec4.Context.PropPubStrContextID.Replace("asof_", "");
-                // Contexts are matched by suffix here, not by substring as in Sections 2 and 3.
                 var currentContexts = sec4Collection.Select(e => e.Value).Where(ee => IsEndsWith(ee.Context.PropPubStrContextID, desiredContext)).ToList();
                 for (int i = 0; i < fieldsCnt; i++)
                 {
