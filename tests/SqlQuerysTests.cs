@@ -140,9 +140,9 @@ namespace Tests
             Assert.Equal(0, Count(table));
 
             List<ClsConditionalReturn> inserted = queries.FunPubConditionalExecuteNonQuery(new List<ClsConditionalQuery>
-                { Query("A", "select state from states", "insert into " + table + " values (7)"), Query("B", null, "insert into " + table + " values (8)") }, true);
-            Assert.Equal(("A", -1), (inserted.Single().PropPubStrQueryId, inserted.Single().PropPubIntQueryStatus));
-            Assert.Equal(new[] { "8" }, Column(queries.FunPubStaReturnDataSet("select id from " + table).Tables[0]));
+                { Query("E", "select state from states", "insert into " + table + " values (7)"), Query("F", "select id from " + table, "insert into " + table + " values (8)"), Query("G", null, "insert into " + table + " values (9)") }, true);
+            Assert.Equal(new[] { ("E", -1, null), ("F", 1, "1"), ("G", 1, "1") }, inserted.Select(r => (r.PropPubStrQueryId, r.PropPubIntQueryStatus, r.PropPubIntNoOfRowsAffected == null ? null : string.Join(",", r.PropPubIntNoOfRowsAffected))));
+            Assert.Equal(new[] { "8", "9" }, Column(queries.FunPubStaReturnDataSet("select id from " + table + " order by id").Tables[0]));
         }
 
         [Fact]

@@ -1157,25 +1157,24 @@ namespace CommonClass
                     if (_ObjDataSetLoc.Tables[0].Rows.Count > 0)
                     {
                         ObjLstClsLocCond.Add(new ClsConditionalReturn() { PropPubStrQueryId = _CurrLocDicStrStrQueries.PropPubStrQueryId, PropPubIntQueryStatus = -1, PropPubIntNoOfRowsAffected = null });
+                        continue;
                     }
+                }
+                List<int> _ObjLstIntLocNoOfAffRec = new List<int>();
+                if (ObjBoolInsertSatisfiedQueries)
+                {
+                    foreach (string _CurrStrQuery in _CurrLocDicStrStrQueries.PropPubStrExeQuery)
+                    {
+                        _Command.CommandText = _CurrStrQuery;
+                        if (_Conn.State == ConnectionState.Closed && _Conn != null)
+                            _Conn.Open();
+                        _ObjLstIntLocNoOfAffRec.Add(_Command.ExecuteNonQuery());
+                    }
+                    ObjLstClsLocCond.Add(new ClsConditionalReturn() { PropPubStrQueryId = _CurrLocDicStrStrQueries.PropPubStrQueryId, PropPubIntQueryStatus = 1, PropPubIntNoOfRowsAffected = _ObjLstIntLocNoOfAffRec });
                 }
                 else
                 {
-                    List<int> _ObjLstIntLocNoOfAffRec = new List<int>();
-                    if (ObjBoolInsertSatisfiedQueries)
-                    {
-                        foreach (string _CurrStrQuery in _CurrLocDicStrStrQueries.PropPubStrExeQuery)
-                        {
-                            _Command.CommandText = _CurrStrQuery;
-                            if (_Conn.State == ConnectionState.Closed && _Conn != null)
-                                _Conn.Open();
-                            _ObjLstIntLocNoOfAffRec.Add(_Command.ExecuteNonQuery());
-                        }
-                    }
-                    else
-                    {
-                        ObjLstClsLocCond.Add(new ClsConditionalReturn() { PropPubStrQueryId = _CurrLocDicStrStrQueries.PropPubStrQueryId, PropPubIntQueryStatus = 0, PropPubIntNoOfRowsAffected = _ObjLstIntLocNoOfAffRec });
-                    }
+                    ObjLstClsLocCond.Add(new ClsConditionalReturn() { PropPubStrQueryId = _CurrLocDicStrStrQueries.PropPubStrQueryId, PropPubIntQueryStatus = 0, PropPubIntNoOfRowsAffected = _ObjLstIntLocNoOfAffRec });
                 }
             }
             if (!ObjBoolInsertSatisfiedQueries)
