@@ -75,6 +75,7 @@ namespace Tests
             string scrambled = Encrypt.XorC("Hello World", Encrypt.sKey1);
             Assert.NotEqual("Hello World", scrambled);
             Assert.Equal("Hello World", Encrypt.XorC(scrambled, Encrypt.sKey1));
+            Assert.Equal("Hi", Encrypt.XorC(Encrypt.XorC("Hi", Encrypt.sKey1), Encrypt.sKey1));
             // "xxx" and four more characters are cut before the rest is scrambled.
             Assert.Equal(scrambled, Encrypt.XorC("xxx1234Hello World", Encrypt.sKey1));
         }

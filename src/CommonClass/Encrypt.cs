@@ -25,7 +25,7 @@ namespace CommonClass
                     outdata = "Invalid argument(s) used";
                     return outdata;
                 }
-                if (sData.Substring(0, 3) == "xxx")
+                if (sData.StartsWith("xxx"))
                 {
                     sData = sData.Substring(7, sData.Length - 7);
                 }
