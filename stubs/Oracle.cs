@@ -9,11 +9,10 @@ namespace Oracle.ManagedDataAccess.Client
 {
     public enum OracleDbType { Varchar2, RefCursor }
 
-    public enum OracleBulkCopyOptions { Default, UseInternalTransaction }
+    public enum OracleBulkCopyOptions { UseInternalTransaction }
 
     public class OracleConnection : ForwardingConnection
     {
-        public OracleConnection() : base(null) { }
         public OracleConnection(string connectionString) : base(connectionString) { }
         protected override DbCommand CreateDbCommand() => new OracleCommand { Connection = this };
     }
