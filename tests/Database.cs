@@ -41,12 +41,15 @@ namespace Tests
                 "create function applicable_sp(ddlformid varchar) returns table(returnval varchar) language sql as 'select sp_name from form_sp where form_id = ddlformid'",
                 "create function crilc_errors(p_date timestamp) returns table(pan varchar, error text) language sql as 'select pan, ''Reported '' || to_char(p_date, ''YYYY-MM-DD'') from borrowers where id = 1'",
                 "create function nxfip_data(p_date timestamp) returns table(state varchar) language sql as 'select state from states where reported_on = p_date::date order by state'",
-                "create function nxfip_state_data(p_date varchar, p_state timestamp) returns table(state varchar) language sql as 'select state from states where state = p_date and reported_on = p_state::date'",
+                "create function nxfip_state_data(p_date timestamp, p_state varchar) returns table(state varchar) language sql as 'select state from states where state = p_state and reported_on = p_date::date'",
                 "create function state_list(p_state timestamp) returns table(state varchar) language sql as 'select state from states where reported_on <= p_state::date order by state'",
                 "create function delete_table(datatablename varchar) returns void language plpgsql as 'begin execute format(''delete from %I'', datatablename); end'",
                 // Stand-ins for the Oracle dictionary views.
                 "create view tabs as select table_name::varchar from information_schema.tables where table_schema = 'public' and table_type = 'BASE TABLE'",
-                "create view all_tab_columns as select table_name::varchar, column_name::varchar from information_schema.columns where table_schema = 'public' and table_name in (select table_name from tabs)");
+                "create view all_tab_columns as select table_name::varchar, column_name::varchar from information_schema.columns where table_schema = 'public' and table_name in (select table_name from tabs)",
+                // A stand-in for the DB2 catalog view.
+                "drop schema if exists syscat cascade", "create schema syscat",
+                "create view syscat.columns as select table_schema::varchar as tabschema, table_name::varchar as tabname, column_name::varchar as colname from information_schema.columns");
         }
 
         private static XElement Provider(int id, string type, string isActive, string connectionString)

@@ -64,6 +64,7 @@ namespace Tests
             Assert.Equal(1, transfer.SFtpUpload(plain, Arrivals, "login", 2222, "uploader", null, "127.0.0.1", true, Keys + "id_plain", ""));
             Assert.Equal(1, transfer.SFtpUpload(protectedKey, Arrivals, "login", 2222, "uploader", null, "127.0.0.1", true, Keys + "id_passphrase", "Key-Phrase-1"));
             Assert.Equal(0, transfer.SFtpUpload(protectedKey, Arrivals, "login", 2222, "uploader", "wrong", "127.0.0.1", false, null, null));
+            Assert.Equal(0, new ClsFileTransfer { hostKeyFingerprint = "SHA256:AnotherServersKey" }.SFtpUpload(plain, Arrivals, "login", 2222, "uploader", "Upload-Test-1", "127.0.0.1", false, null, null));
 
             AssertArrived(plainPrefix + ".csv", plain);
             AssertArrived(protectedPrefix + ".csv", protectedKey);

@@ -49,7 +49,7 @@ namespace Tests
             string algorithm = "06092A864886F70D010101";
             string rsaPublicKey = "3082010A0282010100" + BitConverter.ToString(key.Modulus).Replace("-", "") + "0203" + BitConverter.ToString(key.Exponent).Replace("-", "");
             Assert.StartsWith("3082", der);
-            Assert.Contains("300B" + algorithm, der);
+            Assert.Contains("300D" + algorithm + "0500", der);
             Assert.EndsWith("0382010F00" + rsaPublicKey, der);
         }
 

@@ -65,6 +65,7 @@ namespace Tests
             Assert.Equal(new[] { "AADCP9012M" }, Column(queries.FunPubStaReturnDataSet("select pan from borrowers where id = 3").Tables[0]));
             Assert.Equal(new[] { "AABCT5678L" }, Column(queries.FunPubStaReturnDataSet(1, "select pan from borrowers where id = 2").Tables[0]));
             Assert.Equal(new[] { "AAACS1234K" }, Column(queries.FunPubStaReturnDataSet(2, "select pan from borrowers where id = 1").Tables[0]));
+            Assert.ThrowsAny<Exception>(() => queries.FunPubStaReturnDataSet(1, "select pan from missing_table"));
         }
 
         [Fact]
@@ -102,6 +103,7 @@ namespace Tests
         public void FunPubGetNextIdAndGetRowCountReadTheTable()
         {
             Assert.Equal(4, queries.FunPubGetNextId("borrowers", "id"));
+            Assert.Equal(1, queries.FunPubGetNextId(Table("next_id_empty"), "id"));
             Assert.Equal("3", queries.GetRowCount("borrowers"));
         }
 

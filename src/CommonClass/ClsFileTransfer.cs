@@ -1,5 +1,6 @@
 using Minimod.Impersonator;
 using Renci.SshNet;
+using Renci.SshNet.Common;
 using Serilog;
 using System;
 using System.Configuration;
@@ -26,6 +27,7 @@ namespace CommonClass
         public string hostname = ConfigurationManager.AppSettings["Hostname"];
         public string destinationFolder = ConfigurationManager.AppSettings["Server_Destination"];
         public string domainName = ConfigurationManager.AppSettings["DomainName"];
+        public string hostKeyFingerprint = ConfigurationManager.AppSettings["HostKeyFingerprint"];
 
         public int SFtpUpload(string sourcefile, string loginId)
         {
@@ -65,6 +67,8 @@ namespace CommonClass
 
                         using (var sftp = new SftpClient(hostname, port, username, privateKeyFile))
                         {
+
+                            sftp.HostKeyReceived += TrustKnownHostKey;
                             sftp.Connect();
                             // UploadFile below gets a bare file name, so the file lands in
                             // whatever directory this call makes current.
@@ -83,6 +87,7 @@ namespace CommonClass
                 {
                     using (var sftp = new SftpClient(hostname, port, username, password))
                     {
+                        sftp.HostKeyReceived += TrustKnownHostKey;
                         sftp.Connect();
                         sftp.ChangeDirectory(destinationFolder);
 
@@ -100,6 +105,15 @@ namespace CommonClass
                 logger.Error(EX, "SFtpUpload(): Error in Uploading File to SFTP server. {@loginId}", loginId);
                 return 0;
             }
+        }
+
+        /// <summary>
+        /// The server is trusted only when its host key's SHA256 fingerprint, as "ssh-keygen -l"
+        /// prints it, equals the HostKeyFingerprint setting. Otherwise Connect throws.
+        /// </summary>
+        private void TrustKnownHostKey(object sender, HostKeyEventArgs e)
+        {
+            e.CanTrust = "SHA256:" + e.FingerPrintSHA256 == hostKeyFingerprint;
         }
 
         /// <summary>
@@ -311,6 +325,8 @@ namespace CommonClass
 
                                 using (var sftp = new SftpClient(hostname, port, username, privateKeyFile))
                                 {
+
+                                    sftp.HostKeyReceived += TrustKnownHostKey;
                                     sftp.Connect();
                                     sftp.ChangeDirectory(destinationFolder);
 
@@ -326,6 +342,7 @@ namespace CommonClass
                         {
                             using (var sftp = new SftpClient(hostname, port, username, password))
                             {
+                                sftp.HostKeyReceived += TrustKnownHostKey;
                                 sftp.Connect();
                                 sftp.ChangeDirectory(destinationFolder);
 

@@ -103,7 +103,7 @@ namespace CommonClass
         }
         public static string ExportPublicKeyToPem()
         {
-            RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
+            using RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
             rsa.FromXmlString(GetPublicKey());
             RSAParameters publicKeyParams = rsa.ExportParameters(false);
 
@@ -116,7 +116,7 @@ namespace CommonClass
             );
 
             SubjectPublicKeyInfo publicKeyInfo = new SubjectPublicKeyInfo(
-                new AlgorithmIdentifier(new DerObjectIdentifier("1.2.840.113549.1.1.1")), // RSA algorithm OID
+                new AlgorithmIdentifier(new DerObjectIdentifier("1.2.840.113549.1.1.1"), DerNull.Instance), // RSA algorithm OID, with NULL parameters
                 rsaPublicKeySequence.GetDerEncoded()
             );
 
@@ -137,7 +137,7 @@ namespace CommonClass
         /// </summary>
         public static string RsaEncrypt(string message)
         {
-            RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
+            using RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
             rsa.FromXmlString(ClsRSAOperations.GetPublicKey());
 
             // Convert the text to UTF8 bytes
@@ -158,7 +158,7 @@ namespace CommonClass
             {
                 encryptedMessage += new string('=', 4 - paddingLength); // Add padding if needed
             }
-            RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
+            using RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
             rsa.FromXmlString(ClsRSAOperations.GetPrivateKey());
 
             // Convert the encrypted text from Base64 to bytes

@@ -425,6 +425,8 @@ namespace CommonClass
             catch (Exception ex)
             {
                 logger.Error(ex, "FunPubStaReturnDataSet(): Error while fetching data through query.ProviderId={id} Query={query}", ProviderId, ParamStrQuery);
+                _Conn.Close();
+                throw;
             }
 
             logger.Debug("FunPubStaReturnDataSet(): returning from function.");
@@ -453,9 +455,15 @@ namespace CommonClass
       
             if (_Conn.State == ConnectionState.Closed && _Conn != null)
                 _Conn.Open();
-            obj = _Command.ExecuteScalar();
-            if (_Conn.State == ConnectionState.Open)
-                _Conn.Close();
+            try
+            {
+                obj = _Command.ExecuteScalar();
+            }
+            finally
+            {
+                if (_Conn.State == ConnectionState.Open)
+                    _Conn.Close();
+            }
 
             return obj;
         }
@@ -488,9 +496,15 @@ namespace CommonClass
 
             if (_Conn.State == ConnectionState.Closed && _Conn != null)
                 _Conn.Open();
-            obj = _Command.ExecuteScalar();
-            if (_Conn.State == ConnectionState.Open)
-                _Conn.Close();
+            try
+            {
+                obj = _Command.ExecuteScalar();
+            }
+            finally
+            {
+                if (_Conn.State == ConnectionState.Open)
+                    _Conn.Close();
+            }
 
             return obj;
         }
@@ -518,9 +532,15 @@ namespace CommonClass
 
             if (_Conn.State == ConnectionState.Closed && _Conn != null)
                 _Conn.Open();
-            _NoOfRowsAffected = _Command.ExecuteNonQuery();
-            if (_Conn.State == ConnectionState.Open)
-                _Conn.Close();
+            try
+            {
+                _NoOfRowsAffected = _Command.ExecuteNonQuery();
+            }
+            finally
+            {
+                if (_Conn.State == ConnectionState.Open)
+                    _Conn.Close();
+            }
 
             return _NoOfRowsAffected;
         }
@@ -553,9 +573,15 @@ namespace CommonClass
 
             if (_Conn.State == ConnectionState.Closed && _Conn != null)
                 _Conn.Open();
-            _NoOfRowsAffected = _Command.ExecuteNonQuery();
-            if (_Conn.State == ConnectionState.Open)
-                _Conn.Close();
+            try
+            {
+                _NoOfRowsAffected = _Command.ExecuteNonQuery();
+            }
+            finally
+            {
+                if (_Conn.State == ConnectionState.Open)
+                    _Conn.Close();
+            }
 
             return _NoOfRowsAffected;
         }
@@ -604,6 +630,7 @@ namespace CommonClass
                 {
                     throw new Exception(ex1.Message + ex1.StackTrace);
                 }
+                _Conn.Close();
                 throw new Exception(ex.Message + ex.StackTrace);
             }
             if (_Conn.State == ConnectionState.Open)
@@ -661,6 +688,7 @@ namespace CommonClass
                 {
                     throw new Exception(ex1.Message + ex1.StackTrace);
                 }
+                _Conn.Close();
                 throw new Exception(ex.Message + ex.StackTrace);
             }
             if (_Conn.State == ConnectionState.Open)
@@ -910,7 +938,7 @@ namespace CommonClass
                     }
 
                     IDbCommand _Command2 = ClsDataFactory.CreateCommand(_CurrentDataBaseType);
-                    _Command2.CommandText = "select tabs.table_name, all_tab_columns.column_name from all_tab_columns join tabs ON tabs.table_name = all_tab_columns.table_name";
+                    _Command2.CommandText = "select tabname as table_name, colname as column_name from syscat.columns where tabschema = current_schema";
                     _Command2.Connection = _Conn2;
                     DbDataAdapter _ObjAdapterLoc2 = ClsDataFactory.CreateAdapter(_Command2, _CurrentDataBaseType);
                     _ObjAdapterLoc2.Fill(_ObjDataSetLoc);
@@ -1065,7 +1093,9 @@ namespace CommonClass
             _Command.Connection = _Conn;
             if (_Conn.State == ConnectionState.Closed && _Conn != null)
                 _Conn.Open();
-            NextID = Convert.ToInt32(_Command.ExecuteScalar());
+            // max() of an empty table is NULL, so the first id is 1.
+            object _MaxId = _Command.ExecuteScalar();
+            NextID = _MaxId == DBNull.Value ? 0 : Convert.ToInt32(_MaxId);
             if (_Conn.State == ConnectionState.Open)
                 _Conn.Close();
             return NextID + 1;
@@ -1101,6 +1131,7 @@ namespace CommonClass
             if (_ObjDataSetLoc.Tables[0].Rows.Count > 0)
             {
                 ObjDicIntLocLogNoOfAff.Add(-1, null);
+                _Conn.Close();
                 return ObjDicIntLocLogNoOfAff;
             }
             else
@@ -1424,8 +1455,8 @@ namespace CommonClass
                 cmd.Connection = conn;
 
                 cmd.CommandType = CommandType.StoredProcedure;
-                cmd.Parameters.Add("P_DATE", StateName);
-                cmd.Parameters.Add("P_STATE", ReportingDate);
+                cmd.Parameters.Add("P_DATE", ReportingDate);
+                cmd.Parameters.Add("P_STATE", StateName);
                 cmd.Parameters.Add("P_OUT_REFCURSOR", OracleDbType.RefCursor).Direction = ParameterDirection.Output;
                 OracleDataAdapter da = new OracleDataAdapter(cmd);
                 da.Fill(_ReturnDataTableObj);

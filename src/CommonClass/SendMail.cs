@@ -6,7 +6,7 @@ namespace CommonClass
     {
         public static void SendMailMessage(string from, string to, string bcc, string cc, string subject, string body)
         {
-            MailMessage message = new MailMessage();
+            using MailMessage message = new MailMessage();
             message.From = new MailAddress(from);
             message.To.Add(new MailAddress(to));
             if ((bcc != null) && (bcc != string.Empty))
@@ -21,7 +21,7 @@ namespace CommonClass
             message.Body = body;
             message.IsBodyHtml = false;
             message.Priority = MailPriority.Normal;
-            SmtpClient client = new SmtpClient();
+            using SmtpClient client = new SmtpClient();
             client.Send(message);
         }
     }
