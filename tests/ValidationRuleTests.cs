@@ -60,6 +60,7 @@ namespace Tests
                 "Sec_1_Exp_LargeBorr", "Amount", "36", "35.5", "Total Value of :Amount Doesnot match with Summation of column total.");
             Assert.Empty(Apply(v => v.FnTotalValidate, rule, details.Append(Row(9, ("Amount", "35.5"))).ToArray()));
             AssertUnconvertible(v => v.FnTotalValidate, rule, "Amount", details.Append(Row(9, ("Amount", "n/a"))).ToArray());
+            Assert.Single(Apply(v => v.FnTotalValidate, new XElement("Rules", rule, rule.WithAttribute("FieldPID", "7")), details.Append(Row(9, ("Amount", "36"))).ToArray()));
         }
 
         [Fact]
@@ -103,6 +104,10 @@ namespace Tests
                 "Sec_1_Exp_LargeBorr", "Ratio", "0.4", "0", "Ratio: Field:-Ratio,PAN:P1");
             Assert.Empty(Apply(v => v.FnTEAndTCEValidate, rule.WithAttribute("FormId", "1009"), capital, Pan("P1", ("Ratio", "0.25"), ("Exposure", "50"))));
             AssertUnconvertible(v => v.FnTEAndTCEValidate, rule, "Ratio", Row(8, ("TierI", ""), ("TierII", "50")), Pan("P1", ("Ratio", "0"), ("Exposure", "0")));
+
+            SystemException thrown = Assert.Throws<SystemException>(() => Apply(v => v.FnTEAndTCEValidate, new XElement("Row", new XAttribute("FormId", "1039"), new XAttribute("ValType", "4"), new XAttribute("FieldName", "Ratio"))));
+            Assert.StartsWith("Sheet:-|Ratio|", thrown.Message);
+            Assert.IsType<NullReferenceException>(thrown.InnerException);
         }
 
         [Fact]
@@ -141,6 +146,8 @@ namespace Tests
 
             AssertWritten(Apply(v => v.FnMantatoryWithCondition, rule, Pan("P1", Columns("SMA-1")), Pan("P2", Columns("NA"))).Single(), "Sec_1_Exp_LargeBorr", "ResolutionPlanStatus", "", "",
                 "ResolutionPlanStatus is Mandatory When 'AssetClassification' is Equal To 'Standard', and SpecialMentionAccountsSMA is 'SMA-1'  PAN:P1");
+            Assert.Single(Apply(v => v.FnMantatoryWithCondition, rule.WithAttribute("FieldName", "RESOLUTIONPLANSTATUS"), Pan("P1", ("AssetClassification", "Standard"), ("RESOLUTIONPLANSTATUS", ""), ("SpecialMentionAccountsSMA", "SMA-0"))));
+            Assert.Single(Apply(v => v.FnMantatoryWithCondition, rule, Pan("P1", ("AssetClassification", "Standard"), ("ResolutionPlanStatus", ""), ("SPECIALMENTIONACCOUNTSSMA", "SMA-2"))));
         }
 
         [Fact]
@@ -185,6 +192,10 @@ namespace Tests
             AssertWritten(Apply(v => v.FnCompareTwoSheetvalueForCRILC, same, rows).Single(), "Sec_3_CurrAcc", "BorrowerName|BorrowerName", "Steel Limited", "Steel Ltd",
                 "Data Reported in Section 1 for Column BorrowerName Does not Match with Sec_3_CurrAcc Column BorrowerName for Common reported PanNo : P1");
             Assert.Empty(Apply(v => v.FnCompareTwoSheetvalueForCRILC, same, rows[0], rows[2]));
+
+            XElement overseas = rule.WithAttribute("FieldName", "OfTEExposurethroughOverseasBranchesofIndianBanks");
+            (string, string)[] Overseas(string regulation) => new[] { ("OfTEExposurethroughOverseasBranchesofIndianBanks", ""), ("Limit", "5"), ("NPADueToForeignCountryRegulation", regulation) };
+            Assert.EndsWith("PAN:P2", Apply(v => v.FnCompareTwoFieldsForCrilc, overseas, Pan("P1", Overseas("false")), Pan("P2", Overseas("true"))).Single().Attribute("Description").Value);
         }
 
         [Fact]
@@ -232,6 +243,8 @@ namespace Tests
 
             AssertWritten(Apply(v => v.FnValidateGroup, rule, Row(3, ("GroupCode", "G001"), ("GroupName", "Iron Group")), Row(3, ("GroupCode", "G002"), ("GroupName", "Textile Group"))).Single(),
                 "Sec_1_Exp_LargeBorr", "GroupName", "Iron Group", "Steel Group", "GroupName Doesnot Match With The Corresponding GroupCode From Masters.,GroupCode:G001");
+            Assert.Equal("GroupName Doesnot Match With The Corresponding GroupCode From Masters.,PAN:P1",
+                Apply(v => v.FnValidateGroup, rule.WithAttribute("PrimaryField", "PAN"), Pan("P1", ("GroupCode", "G001"), ("GroupName", "Iron Group"))).Single().Attribute("Description").Value);
         }
 
         [Fact]
@@ -282,15 +295,15 @@ namespace Tests
         public void DateFormats()
         {
             XElement rule = Rule(19, ("FieldName", "DateOfNPA"));
-            XElement[] rows = { Pan("P1", ("DateOfNPA", "31-03-2026")), Pan("P2", ("DateOfNPA", "20260331")), Pan("P3", ("DateOfNPA", "2026-03-31")), Pan("P4", ("DateOfNPA", "")) };
+            XElement[] rows = { Pan("P1", ("DateOfNPA", "31-03-2026")), Pan("P2", ("DateOfNPA", "20260331")), Pan("P3", ("DateOfNPA", "2026-03-31")), Pan("P4", ("DateOfNPA", "")), Pan("P5", ("DateOfNPA", "2026-03")) };
 
             XElement[] errors = Apply(v => v.FnDateFormatForCrilc, rule, rows);
-            Assert.Equal(new[] { "31-03-2026", "20260331" }, errors.Select(e => e.Attribute("ReportedValue").Value));
+            Assert.Equal(new[] { "31-03-2026", "2026-03", "20260331" }, errors.Select(e => e.Attribute("ReportedValue").Value));
             AssertWritten(errors[0], "Sec_1_Exp_LargeBorr", "DateOfNPA", "31-03-2026", "", "DateOfNPA Should be in the format (yyyy-mm-dd),PAN:P1");
 
-            errors = Apply(v => v.FnDateFormatForBEF, rule, rows.Append(Pan("P5", ("DateOfNPA", "2999-01-01"))).ToArray());
-            Assert.Equal(new[] { "31-03-2026", "20260331", "2999-01-01" }, errors.Select(e => e.Attribute("ReportedValue").Value));
-            Assert.Equal("DateOfNPA Should not be greater then todays date,PAN:P5", errors[2].Attribute("Description").Value);
+            errors = Apply(v => v.FnDateFormatForBEF, rule, rows.Concat(new[] { Pan("P6", ("DateOfNPA", "2999-01-01")), Pan("P7", ("DateOfNPA", "2026-3-31")), Pan("P8", ("DateOfNPA", "2026-02-30")) }).ToArray());
+            Assert.Equal(new[] { "31-03-2026", "2026-03", "2026-3-31", "2026-02-30", "20260331", "2999-01-01" }, errors.Select(e => e.Attribute("ReportedValue").Value));
+            Assert.Equal("DateOfNPA Should not be greater then todays date,PAN:P6", errors[5].Attribute("Description").Value);
         }
 
         [Fact]
@@ -302,6 +315,11 @@ namespace Tests
                 "Sec_1_Exp_LargeBorr", "DateOfNPA", "2999-01-01", "", "DateOfNPAshould not be greater than system date, PAN:P1");
             Assert.Equal("DateOfNPAshould not be greater than Report ended date, PAN:P2",
                 Apply(v => v.FnCompareDateWithSysForCrilc, system.WithAttribute("SysDate", "0"), reportingDate, Pan("P2", ("DateOfNPA", "2026-04-15")), Pan("P3", ("DateOfNPA", "2026-03-31"))).Single().Attribute("Description").Value);
+            XElement[] undated = { Pan("P1", ("DateOfNPA", "2999-01-01")), Pan("P2", ("DateOfNPA", "2026-01-01")), Pan("P3", ("DateOfNPA", "03-2026")), Pan("P4", ("DateOfNPA", "2026-02-30")) };
+            foreach (string form in new[] { "1039", "1009" })
+            {
+                Assert.Equal("2999-01-01", Apply(v => v.FnCompareDateWithSysForCrilc, system.WithAttribute("SysDate", "0").WithAttribute("FormId", form), undated).Single().Attribute("ReportedValue").Value);
+            }
 
             XElement nclt = Rule(60, ("CompareType", "Date"), ("FieldName", "DateOfFilingWithNCLT"));
             XElement[] errors = Apply(v => v.FnDateLessThan, nclt, reportingDate,
@@ -332,10 +350,11 @@ namespace Tests
                 "Sec_4_NonCo_op_Borr", "DIN", "", "", "DIN should be mandatory,PAN:P2");
 
             XElement directors = Rule(35, ("FieldName", "PAN"), ("OtherFieldPID", "6"), ("OtherFieldName", "PAN"), ("DepField", "DIN"), ("SheetID", "18"));
-            XElement[] errors = Apply(v => v.FnValidateSec4ForDirectors, directors, Pan("P1"), Row(6, ("PAN", "P1"), ("DIN", "D1")), Row(6, ("PAN", "P9"), ("DIN", "D2")), Row(6, ("PAN", "P1"), ("DIN", "D1")));
-            Assert.Equal(2, errors.Length);
+            XElement[] errors = Apply(v => v.FnValidateSec4ForDirectors, directors, Pan("P1"), Pan("P5"), Row(6, ("PAN", "P1"), ("DIN", "D1")), Row(6, ("PAN", "P9"), ("DIN", "D2")), Row(6, ("PAN", "P1"), ("DIN", "D1")));
+            Assert.Equal(3, errors.Length);
             AssertWritten(errors[0], "Sec_4_NonCo_op_Borr", "PAN", "P9", "", "PAN Is Missing For The PAN,PAN:P9");
-            AssertWritten(errors[1], "Sec_4_NonCo_op_Borr", "PAN", "P1-D1", "", "Combination of PAN,DIN should be Unique,Pan:-P1-DIN-D1");
+            AssertWritten(errors[1], "Sec_4_NonCo_op_Borr", "PAN", "P5", "", "PANIs Missing For The PAN , PAN:-P5");
+            AssertWritten(errors[2], "Sec_4_NonCo_op_Borr", "PAN", "P1-D1", "", "Combination of PAN,DIN should be Unique,Pan:-P1-DIN-D1");
 
             XElement interdependent = Rule(31, ("FieldPID", "6"), ("SheetID", "18"), ("FieldName", "DIN|StatusOfDirector"));
             AssertWritten(Apply(v => v.FnValidateSec4ForDirectors, new XElement("Rules", directors.WithAttribute("OtherFieldPID", "9"), interdependent),
@@ -356,6 +375,8 @@ namespace Tests
             AssertWritten(errors[1], "SignatoryInfo", "Date of Signing", "15-04-2026", "", "Date of SigningShould be in the format (yyyy-mm-dd).");
             AssertWritten(errors[2], "SignatoryInfo", "Asset Class", "XYZ", "", "Asset Class Doesnt Match with Master.,");
             Assert.Empty(Apply(v => v.FnAuthorisedSignatoryGE, signatory, Signed("2001", "Name of Signatory", "A. Sharma"), Signed("2002", "Date of Signing", "2026-04-15"), Signed("2003", "Asset Class", "STD")));
+            Assert.Equal(new[] { "2026", "2026-04" }, Apply(v => v.FnAuthorisedSignatoryGE, signatory, Signed("2001", "Name of Signatory", "A. Sharma"),
+                Signed("2002", "Date of Signing", "2026"), Signed("2002", "Date of Signing", "2026-04"), Signed("2003", "Asset Class", "STD")).Select(e => e.Attribute("ReportedValue").Value));
 
             XElement audit = new XElement("Rules", Rule(20, ("FieldPID", "1"), ("SheetID", "14"), ("Code", "1005")), Rule(20, ("FieldPID", "1"), ("SheetID", "14"), ("Code", "1006")));
             AssertWritten(Apply(v => v.FnGEAuditedUnaudited, audit, Audit(1005, "Audited", "")).Single(), "CRILC_GeneralInformation", "Date of Audit", "", "", "Date of Audit Is Mandatory.");

@@ -75,7 +75,7 @@ namespace CommonClass
                     PrimaryField = dr.Attribute("PrimaryField").Value;
                     var lstPan = ObjData.Where(q => q.Attribute("PreLnkBaseId").Value == OtherFieldPID).Select(s => s.Attribute(OtherFieldName).Value).ToList();
                     var lstFieldOnly = (from x in ObjXDocStagging.Descendants("Row")
-                                        where x.Attribute("PreLnkBaseId").Value == OtherFieldPID && !lstPan.Contains(x.Attribute(FieldName).Value) && x.Attribute(FieldName).Value != ""
+                                        where x.Attribute("PreLnkBaseId").Value == FieldPID && !lstPan.Contains(x.Attribute(FieldName).Value) && x.Attribute(FieldName).Value != ""
                                         select new { PanNo = x.Attribute(PrimaryField).Value, ReportedValue = x.Attribute(FieldName).Value }).ToArray();
                     if (lstFieldOnly.Count() > 0)
                     {
@@ -114,7 +114,7 @@ namespace CommonClass
                                                 new XAttribute("ColumnName", FieldName),
                                                 new XAttribute("ReportedValue", dt),
                                                 new XAttribute("ExpectedValue", ""),
-                                                new XAttribute("Description", "Combination of " + FieldName + "," + DepField + " should be Unique" + "," + "Pan:-" + dt.Split('-')[0] + "-" + DepField + "-" + dt.Split('-')[1])));
+                                                new XAttribute("Description", "Combination of " + OtherFieldName + "," + DepField + " should be Unique" + "," + "Pan:-" + dt.Split('-')[0] + "-" + DepField + "-" + dt.Split('-')[1])));
                     }
                 }
                 ObjQryMissData = ObjXDocValConfig.Descendants("Row").Where(q => q.Attribute("ValType").Value == "31" && q.Attribute("FormId").Value == FormId.ToString());

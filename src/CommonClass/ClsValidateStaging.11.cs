@@ -23,7 +23,7 @@ namespace CommonClass
             string FieldName = "";
             string FieldPID = "";
             string PrimaryField = "";
-            string SheetId = "";
+            string SheetId = null;
 
             // This query is lazy, so it only runs inside the foreach below. A config row without
             // ValType or FormId then throws inside the try and is wrapped with the sheet and field
@@ -44,7 +44,7 @@ namespace CommonClass
                     var duplicateRecords = ObjXDocStagging.Descendants("Row").Where(q => q.Attribute("PreLnkBaseId").Value == FieldPID)
                         .Where(x => x.Attribute(FieldName).Value.ToString().Trim() != ""
                         && x.Attribute(FieldName).Value.ToString().Contains("-")
-                        && ((x.Attribute(FieldName).Value.ToString().Split('-')[0].Length > 4 || x.Attribute(FieldName).Value.ToString().Split('-')[0].Length < 4 || x.Attribute(FieldName).Value.ToString().Split('-')[1].Length > 2 || x.Attribute(FieldName).Value.ToString().Split('-')[0].Length < 2) || (x.Attribute(FieldName).Value.ToString().Split('-')[2].Length > 2 || x.Attribute(FieldName).Value.ToString().Split('-')[0].Length < 2)))
+                        && ((x.Attribute(FieldName).Value.ToString().Split('-')[0].Length > 4 || x.Attribute(FieldName).Value.ToString().Split('-')[0].Length < 4 || x.Attribute(FieldName).Value.ToString().Split('-')[1].Length > 2 || x.Attribute(FieldName).Value.ToString().Split('-')[1].Length < 2) || (x.Attribute(FieldName).Value.ToString().Split('-').Length < 3 || x.Attribute(FieldName).Value.ToString().Split('-')[2].Length > 2 || x.Attribute(FieldName).Value.ToString().Split('-')[2].Length < 2 || !DateTime.TryParse(x.Attribute(FieldName).Value, out _))))
                         .Select(x => new
                         {
                             PanNo = x.Attribute(PrimaryField).Value,
@@ -98,11 +98,12 @@ namespace CommonClass
                     //Date Value Can't be Greater then Current DAte
                     duplicateRecords = ObjXDocStagging.Descendants("Row").Where(q => q.Attribute("PreLnkBaseId").Value == FieldPID)
                       .Where(x => (x.Attribute(FieldName).Value.ToString().Trim() != "" && x.Attribute(FieldName).Value.ToString().Contains("-")
+                      && x.Attribute(FieldName).Value.ToString().Split('-').Length == 3
                       && x.Attribute(FieldName).Value.ToString().Split('-')[0].Length == 4
                       && x.Attribute(FieldName).Value.ToString().Split('-')[1].Length == 2
                       && x.Attribute(FieldName).Value.ToString().Split('-')[2].Length == 2
                       && x.Attribute(FieldName).Value.ToString().Split('-')[2].Length == 2
-                      && Convert.ToDateTime(x.Attribute(FieldName).Value) > DateTime.Now))
+                      && DateTime.TryParse(x.Attribute(FieldName).Value, out DateTime date) && date > DateTime.Now))
                       .Select(x => new
                       {
                           PanNo = x.Attribute(PrimaryField).Value,
@@ -143,7 +144,7 @@ namespace CommonClass
             string FieldName = "";
             string FieldPID = "";
             string PrimaryField = "";
-            string SheetId = "";
+            string SheetId = null;
             string CompareLength = "";
 
             IEnumerable<XElement> ValidationConfig = ObjXDocValConfig.Descendants("Row")
@@ -201,7 +202,7 @@ namespace CommonClass
             string CompareLength = "";
             string FieldPID = "";
             string PrimaryField = "";
-            string SheetId = "";
+            string SheetId = null;
             int ValLegth = 0;
 
             IEnumerable<XElement> ValidationConfig = ObjXDocValConfig.Descendants("Row")
@@ -362,7 +363,7 @@ namespace CommonClass
             string FieldName2 = string.Empty;
             string FieldPID = "";
             string PrimaryField = "";
-            string SheetId = "";
+            string SheetId = null;
             string PANNo = string.Empty;
 
             IEnumerable<XElement> ValidationConfig = ObjXDocValConfig.Descendants("Row")

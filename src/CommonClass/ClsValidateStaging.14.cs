@@ -58,7 +58,7 @@ namespace CommonClass
             string PrimaryField = "";
             string ErrorMsg = "";
             string[] Field = new string[] { "" };
-            string sSheetID = "";
+            string sSheetID = null;
 
             var ObjOutButtonVal = from xx in ObjXDocValConfig.Descendants("Row") where xx.Attribute("ValType").Value == "555" && xx.Attribute("FormId").Value == FormId.ToString() select xx;
             var ObjStaggingRow = ObjXDocStagging.Descendants("Row");

@@ -36,7 +36,7 @@ namespace CommonClass
             var ResultStaggring = (from DataRow in ObjXDocStagging.Descendants("Row")
                                    select DataRow);
             string[] strTSValue = new string[] { "" };
-            string SheetID = "";
+            string SheetID = null;
             try
             {
 
@@ -270,7 +270,7 @@ namespace CommonClass
             var ResultStaggring = (from DataRow in ObjXDocStagging.Descendants("Row")
                                    select DataRow);
             string[] Field = new string[] { "" };
-            string SheetID = "";
+            string SheetID = null;
             try
             {
 
@@ -339,7 +339,7 @@ namespace CommonClass
             string CompareValue = "";
             string PrimaryField = "";
             string ErrorMsg = "";
-            string SheetID = "";
+            string SheetID = null;
             // Every config row must carry ValType and FormId, and each selected rule must carry
             // all the attributes read below. Every staging row linked by FieldPID must have the
             // attributes named by FieldName, PrimaryField and, when used, OtherField.

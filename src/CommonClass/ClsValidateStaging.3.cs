@@ -28,7 +28,7 @@ namespace CommonClass
             string Field2OrOtherField2 = "";
             string PrimaryField = "";
             string Istotal = "";
-            string SheetID = "";
+            string SheetID = null;
             string[] Field1 = { "" };
             string[] Field2 = { "" };
 
@@ -164,7 +164,7 @@ namespace CommonClass
             string FieldPID = "";
             string PrimaryField = "";
             string DecimalCheck = "";
-            string SheetID = "";
+            string SheetID = null;
 
             string[] FieldName = { "" };
 

@@ -20,7 +20,7 @@ namespace CommonClass
             String strFieldName = "";
             String strRegExp = "";
             String FieldPID = "";
-            String strSheet = "";
+            String strSheet = null;
             String PrimaryField = "";
             // ValType "55" marks pattern rules. FormId is compared as text, so the config must
             // hold it exactly as int.ToString() renders it, e.g. "7", not "07". The query is
@@ -102,7 +102,7 @@ namespace CommonClass
             String strFieldName = "";
             String FieldPID = "";
             String strPrimaryField = "";
-            String strSheet = "";
+            String strSheet = null;
             var ValConfigRows = from q in ObjXDocValConfig.Descendants("Row") where (q.Attribute("ValType").Value == "58" && q.Attribute("FormId").Value == FormId.ToString()) select q;
             var StagingRows = ObjXDocStagging.Descendants("Row");
             try
@@ -321,7 +321,7 @@ namespace CommonClass
             String strFieldName = "";
             String FieldPID = "";
             String strPrimaryField = "";
-            String strSheet = "";
+            String strSheet = null;
             var ValConfigRows = from q in ObjXDocValConfig.Descendants("Row") where (q.Attribute("ValType").Value == "60" && q.Attribute("FormId").Value == FormId.ToString()) select q;
             var StagingRows = ObjXDocStagging.Descendants("Row");
             try

@@ -262,14 +262,15 @@ namespace CommonClass
                     PrimaryField = dr.Attribute("PrimaryField").Value;
                     SheetId = dr.Attribute("SheetID").Value;
                     FieldValue = CompareValue.Split('|');
-                    // Only the exact "ResolutionPlanStatus" spelling is acted on here. Any other
-                    // ValType 62 row is read but adds no error.
-                    if (FieldName == "ResolutionPlanStatus" && (FieldValue.Contains("Standard") || FieldValue.Contains("Non-CDR Standard Restructured") || FieldValue.Contains("Standard Restructured under CDR")))
+                    // Either spelling of the field name, and of the SMA attribute on the staged rows,
+                    // is acted on, as under ValType 12. Any other ValType 62 row adds no error.
+                    if ((FieldName == "ResolutionPlanStatus" || FieldName == "RESOLUTIONPLANSTATUS") && (FieldValue.Contains("Standard") || FieldValue.Contains("Non-CDR Standard Restructured") || FieldValue.Contains("Standard Restructured under CDR")))
                     {
                         var FnEnAndMan = (from x in (from q in ObjXDocStagging.Descendants("Row") where q.Attribute("PreLnkBaseId").Value == FieldPID select q)
+                                          let SMA = x.Attribute("SpecialMentionAccountsSMA") ?? x.Attribute("SPECIALMENTIONACCOUNTSSMA")
                                           where FieldValue.Contains(x.Attribute(CompareField).Value.ToString()) && x.Attribute(FieldName).Value.ToString().Trim() == "" &&
-                                          (x.Attribute("SpecialMentionAccountsSMA").Value.ToString().Trim() == "SMA-0" || x.Attribute("SpecialMentionAccountsSMA").Value.ToString().Trim() == "SMA-1" || x.Attribute("SpecialMentionAccountsSMA").Value.ToString().Trim() == "SMA-2")
-                                          select new { CompareFldVal = x.Attribute(CompareField).Value, ReportedValue = x.Attribute(FieldName).Value, PanNo = x.Attribute(PrimaryField).Value, SMAStatus = x.Attribute("SpecialMentionAccountsSMA").Value }).ToArray();
+                                          (SMA.Value.ToString().Trim() == "SMA-0" || SMA.Value.ToString().Trim() == "SMA-1" || SMA.Value.ToString().Trim() == "SMA-2")
+                                          select new { CompareFldVal = x.Attribute(CompareField).Value, ReportedValue = x.Attribute(FieldName).Value, PanNo = x.Attribute(PrimaryField).Value, SMAStatus = SMA.Value }).ToArray();
                         if (FnEnAndMan.Count() > 0)
                         {
                             foreach (var drMapping in FnEnAndMan)

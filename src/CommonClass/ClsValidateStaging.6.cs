@@ -132,7 +132,7 @@ namespace CommonClass
             string ValType = "";
             string PrimaryField = "";
             string[] Field = new string[] { "" };
-            string SheetId = "";
+            string SheetId = null;
             IEnumerable<System.Xml.Linq.XElement> FileRow = ObjXDocValConfig.Descendants("Row").Where(q => q.Attribute("ValType").Value == "15" && q.Attribute("FormId").Value == FormId.ToString());
             IEnumerable<System.Xml.Linq.XElement> FileRow1 = ObjXDocStagging.Descendants("Row");
 
@@ -241,7 +241,7 @@ namespace CommonClass
             string ValType = "";
             string PrimaryField = "";
             string[] Field = new string[] { "" };
-            string SheetId = "";
+            string SheetId = null;
             IEnumerable<System.Xml.Linq.XElement> FileRow = ObjXDocValConfig.Descendants("Row").Where(q => q.Attribute("ValType").Value == "16" && q.Attribute("FormId").Value == FormId.ToString());
             IEnumerable<System.Xml.Linq.XElement> FileRow1 = ObjXDocStagging.Descendants("Row");
             try
@@ -331,7 +331,7 @@ namespace CommonClass
             string OtherFieldName = "";
             string FieldPID = "";
             string PrimaryField = "";
-            string SheetId = "";
+            string SheetId = null;
             IEnumerable<System.Xml.Linq.XElement> FileRow = ObjXDocValConfig.Descendants("Row").Where(q => q.Attribute("ValType").Value == "17" && q.Attribute("FormId").Value == FormId.ToString());
             IEnumerable<System.Xml.Linq.XElement> FileRow1 = ObjXDocStagging.Descendants("Row");
             string FieldValue;
@@ -388,10 +388,10 @@ namespace CommonClass
                     {
                         foreach (System.Xml.Linq.XElement var3 in validationRow2)
                         {
-                            // Unlike the decimal checks, an empty value is not read as 0 here.
-                            // float.Parse throws FormatException, which the catch below wraps with
-                            // the sheet and field.
-                            float validationRow3 = float.Parse(var3.Attribute(FieldName).Value);
+                            // As in the decimal checks, an empty value is read as 0. Any other
+                            // value that float.Parse rejects throws FormatException, which the
+                            // catch below wraps with the sheet and field.
+                            float validationRow3 = float.Parse(!string.IsNullOrEmpty(var3.Attribute(FieldName).Value) ? var3.Attribute(FieldName).Value : "0");
                             // NPADueToForeignCountryRegulation must be present on every row of
                             // this FieldPID; a missing attribute throws NullReferenceException.
                             FieldValue = var3.Attribute("NPADueToForeignCountryRegulation").Value;

@@ -20,7 +20,7 @@ namespace CommonClass
             string CompareLength = "";
             string FieldPID = "";
             string PrimaryField = "";
-            string SheetID = "";
+            string SheetID = null;
             string[] ValLegthTemp = { "" };
             int DecimalLegth = 0;
             int ValLegth = 0;
@@ -146,7 +146,7 @@ namespace CommonClass
             string FieldName = "";
             string FieldPID = "";
             string PrimaryField = "";
-            string SheetID = "";
+            string SheetID = null;
             var fetchFieldValidation = from q in ObjXDocValConfig.Descendants("Row")
                                        where q.Attribute("ValType").Value == "19" && q.Attribute("FormId").Value == FormId.ToString()
                                        select q;
@@ -161,15 +161,15 @@ namespace CommonClass
                     FieldPID = II.Attribute("FieldPID").Value;
                     PrimaryField = II.Attribute("PrimaryField").Value;
                     SheetID = II.Attribute("SheetID").Value;
-                    // Only part lengths are tested. The part before the first '-' must be exactly
-                    // 4 characters, the second at most 2 and the third at most 2. "2024-5-7"
-                    // passes, while "24-05-07" and "2024-005-07" are reported.
+                    // Only part lengths are tested. There must be three parts: the first exactly 4
+                    // characters, the second at most 2 and the third at most 2. "2024-5-7"
+                    // passes, while "24-05-07", "2024-005-07" and "2024-05" are reported.
                     var get_DetailErrors1 = (from x in ObjXDocStagging.Descendants("Row")
                                              where x.Attribute("PreLnkBaseId").Value == FieldPID
                                              where x.Attribute(FieldName).Value.ToString().Trim() != ""
                                              && x.Attribute(FieldName).Value.ToString().Contains('-')==true
 
-                                             && ((x.Attribute(FieldName).Value.ToString().Split('-')[0].Length <= 4 
+                                             && (x.Attribute(FieldName).Value.ToString().Split('-').Length < 3 || (x.Attribute(FieldName).Value.ToString().Split('-')[0].Length <= 4 
                                              && x.Attribute(FieldName).Value.ToString().Split('-')[0].Length >= 4 
                                              && x.Attribute(FieldName).Value.ToString().Split('-')[1].Length <= 2
                                              && x.Attribute(FieldName).Value.ToString().Split('-')[0].Length >= 2) == false || 
@@ -297,7 +297,7 @@ namespace CommonClass
                                             where x.Attribute("PreLnkBaseId").Value == FieldPID
                                             where x.Attribute("Value").Value.ToString().Trim() != ""
                                             && x.Attribute("Code").Value.ToString().Trim() == Code
-                                            where ((x.Attribute("Value").Value.ToString().Split('-')[0].Length <= 4
+                                            where (x.Attribute("Value").Value.ToString().Split('-').Length < 3 || (x.Attribute("Value").Value.ToString().Split('-')[0].Length <= 4
                                             && x.Attribute("Value").Value.ToString().Split('-')[0].Length >= 4
                                             && x.Attribute("Value").Value.ToString().Split('-')[1].Length <= 2
                                             && x.Attribute("Value").Value.ToString().Split('-')[0].Length >= 2) == false ||

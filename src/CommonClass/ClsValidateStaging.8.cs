@@ -301,15 +301,16 @@ on
                                 select new
                                         {
                                             PanNo = gc.Attribute(PrimaryField).Value,
+                                            CompareValue = (string)gc.Attribute(CompareFieldName),
                                             ReportedValue = gc.Attribute(FieldName).Value,
                                             ExpectedValue = mg.Attribute(MasterField).Value
                                         }).ToArray();
-                    // This second match is keyed by PrimaryField against MasterFieldCompare and
-                    // serves only as a gate. When it finds at least one mismatch, every row of
+                    // This second match is keyed by the compare value against MasterFieldCompare
+                    // and serves only as a gate. When it finds at least one mismatch, every row of
                     // GroupCodeDiff is reported; when it finds none, nothing is reported for this
                     // rule.
                     var GroupCodeMismatch = from gc in GroupCodeDiff
-                                            join mg in dMF on gc.PanNo equals (string)mg.Attribute(MasterFieldCompare)
+                                            join mg in dMF on gc.CompareValue equals (string)mg.Attribute(MasterFieldCompare)
                                             where gc.ReportedValue != (string)mg.Attribute(MasterField)
                                             select new
                                             {

@@ -34,15 +34,15 @@ namespace CommonClass
                 FieldSheetID = VConfigrow.Attribute("SheetID").Value;
                 FieldSysDate = VConfigrow.Attribute("SysDate").Value;
                 // SysDate "0" checks against the ReportingDate value of the PreLnkBaseId "1" row,
-                // but only for forms 1009, 1039 and 2039. For any other form, dtPeriodEndedDate
-                // keeps whatever the previous rule left in it.
+                // but only for forms 1009, 1039 and 2039. For any other form, or when there is no
+                // such row, dtPeriodEndedDate keeps whatever the previous rule left in it.
                 if (FieldSysDate == "0")
                 {
                     if (FormId.ToString() == "1009")
-                        dtPeriodEndedDate = Convert.ToDateTime(((from q in ObjXDocStagging.Descendants("Row") where (q.Attribute("PreLnkBaseId").Value == "1" && q.Attribute("Code").Value == "ReportingDate") select q.Attribute("Value").Value).Select(q => q).FirstOrDefault()));
+                        dtPeriodEndedDate = Convert.ToDateTime((object)((from q in ObjXDocStagging.Descendants("Row") where (q.Attribute("PreLnkBaseId").Value == "1" && q.Attribute("Code").Value == "ReportingDate") select q.Attribute("Value").Value).Select(q => q).FirstOrDefault()) ?? dtPeriodEndedDate);
                     if (FormId.ToString() == "1039" || FormId.ToString() == "2039")
                     {
-                        var dr = (((from q in ObjXDocStagging.Descendants("Row") where (q.Attribute("PreLnkBaseId").Value == "1" && q.Attribute("Code").Value == "ReportingDate") select q.Attribute("Value").Value).Select(q => q)).First());
+                        var dr = (((from q in ObjXDocStagging.Descendants("Row") where (q.Attribute("PreLnkBaseId").Value == "1" && q.Attribute("Code").Value == "ReportingDate") select q.Attribute("Value").Value).Select(q => q)).FirstOrDefault());
                         if (dr != null)
                             dtPeriodEndedDate = Convert.ToDateTime(((from q in ObjXDocStagging.Descendants("Row") where (q.Attribute("PreLnkBaseId").Value == "1" && q.Attribute("Code").Value == "ReportingDate") select q.Attribute("Value").Value).Select(q => q).FirstOrDefault()));
                         else
@@ -57,14 +57,14 @@ namespace CommonClass
                 }
 
 
-                // Only non-blank values containing '-' are converted and compared. A row is
+                // Only non-blank yyyy-mm-dd values that are real dates are compared. A row is
                 // reported only when its date is strictly later than dtPeriodEndedDate, so a date
                 // equal to the limit passes.
                 var items = (from q in ObjXDocStagging.Descendants("Row")
                              where q.Attribute("PreLnkBaseId").Value == FieldPID
                              select q).Where(x => x.Attribute(FieldName).Value.ToString().Trim() != "" && x.Attribute(FieldName).Value.Contains('-')
-                             && (x.Attribute(FieldName).Value.ToString().Split('-')[0].Length == 4 || x.Attribute(FieldName).Value.ToString().Split('-')[1].Length == 2 || x.Attribute(FieldName).Value.ToString().Split('-')[2].Length == 2)
-                             && Convert.ToDateTime(x.Attribute(FieldName).Value.ToString()) > dtPeriodEndedDate).Select(x => new { PanNo = x.Attribute(PrimaryField).Value, ReportedValue = x.Attribute(FieldName).Value }).ToArray();
+                             && (x.Attribute(FieldName).Value.ToString().Split('-').Length == 3 && x.Attribute(FieldName).Value.ToString().Split('-')[0].Length == 4 && x.Attribute(FieldName).Value.ToString().Split('-')[1].Length == 2 && x.Attribute(FieldName).Value.ToString().Split('-')[2].Length == 2)
+                             && DateTime.TryParse(x.Attribute(FieldName).Value.ToString(), out DateTime date) && date > dtPeriodEndedDate).Select(x => new { PanNo = x.Attribute(PrimaryField).Value, ReportedValue = x.Attribute(FieldName).Value }).ToArray();
 
                 if (items.Count() > 0)
                 {
@@ -128,12 +128,11 @@ namespace CommonClass
                          X => X.PanNo,
                          Y => (string)Y.Attribute(PrimaryField),
                         (X, Y) => new { X, Y })
-                        .Where(b => b.Y.Attribute(FieldName).Value != "")
-                        .Select(b => new { PanNo = b.X.PanNo, ReportedValue = "" });
+                        .Where(b => b.Y.Attribute(FieldName).Value.Trim() != "")
+                        .Select(b => new { PanNo = b.X.PanNo, ReportedValue = b.X.ReportedValue });
                     // Except compares both PanNo and ReportedValue and returns distinct entries,
                     // so each key with no filled row gets exactly one error. For example, key A
                     // with rows "", "", "x" gives no error, and key B with rows "", "" gives one.
-                    // A whitespace-only blank does not equal "", so such entries are not removed.
                     var items = items1NullCheck.Except(items1EmptyCheck).ToList();
 
                     if (items.Count() > 0)

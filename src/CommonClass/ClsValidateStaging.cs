@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Resources;
@@ -283,7 +284,7 @@ namespace CommonClass
             string DecimalType = "";
             string ErrMessage = "";
             decimal x1 = 0, x2 = 0;
-            string SheetID = "";
+            string SheetID = null;
 
             // The query is deferred, so a config row missing ValType or FormId throws only when
             // the foreach inside the try enumerates it. Every Row in the configuration must carry
@@ -304,7 +305,8 @@ namespace CommonClass
                     DecimalType = rows.Attribute("Decimal").Value;
                     ErrMessage = rows.Attribute("ErrorMsg").Value;
                     SheetID = rows.Attribute("SheetID").Value;
-
+                    x1 = 0;
+                    x2 = 0;
 
                     IEnumerable<XElement> sViewData = from dr in StagingViewData
                                                       where dr.Attribute("PreLnkBaseId").Value == FieldPID && dr.Attribute(FieldName).Value != ""
@@ -314,13 +316,13 @@ namespace CommonClass
                         // The reported total is the first non-blank TotalFieldName cell on the
                         // TotalPID row.
                         if (StagingViewData.Where(dr => dr.Attribute("PreLnkBaseId").Value == TotalPID && dr.Attribute(TotalFieldName).Value != "").Count() > 0)
-                            x1 = Convert.ToDecimal(StagingViewData.Where(dr => dr.Attribute("PreLnkBaseId").Value == TotalPID && dr.Attribute(TotalFieldName).Value != "").Attributes(TotalFieldName).FirstOrDefault().Value);
+                            x1 = Convert.ToDecimal(StagingViewData.Where(dr => dr.Attribute("PreLnkBaseId").Value == TotalPID && dr.Attribute(TotalFieldName).Value != "").Attributes(TotalFieldName).FirstOrDefault().Value, CultureInfo.InvariantCulture);
 
-                        // The decimal cast on an XAttribute parses in the invariant culture, while
-                        // Convert.ToDecimal above uses the current culture. Blank cells are
-                        // filtered out first so the cast never sees "". Example: detail rows 10,
-                        // 20.5 and 5 give x2 = 35.5. A total row of 36 is then reported with
-                        // ReportedValue 36 and ExpectedValue 35.5.
+                        // The decimal cast on an XAttribute parses in the invariant culture, as
+                        // Convert.ToDecimal above does. Blank cells are filtered out first so the
+                        // cast never sees "". Example: detail rows 10, 20.5 and 5 give x2 = 35.5.
+                        // A total row of 36 is then reported with ReportedValue 36 and
+                        // ExpectedValue 35.5.
                         x2 = StagingViewData.Where(x => x.Attribute("PreLnkBaseId").Value == FieldPID && x.Attribute(FieldName).Value != "").Sum(x => (decimal)x.Attribute(FieldName));
 
                     }
@@ -441,7 +443,7 @@ namespace CommonClass
             string RestrictValue = "";
             string[] ColumnArr = { "" };
             string fieldValue = "";
-            string SheetID = "";
+            string SheetID = null;
             // Regulatory rules are ValType "3". RestrictValue selects which check applies, per
             // form.
             IEnumerable<XElement> ColViewData = from q in ObjXDocValConfig.Descendants("Row").AsEnumerable()

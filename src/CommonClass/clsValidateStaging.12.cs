@@ -20,7 +20,7 @@ namespace CommonClass
             string FieldName2 = "a";
             string FieldPID = "";
             string PrimaryField = "b";
-            string SheetID = "";
+            string SheetID = null;
             
             try
             {
@@ -99,7 +99,7 @@ namespace CommonClass
             string FieldName2 = "a";
             string FieldPID = "";
             string PrimaryField = "b";
-            string SheetID = "";
+            string SheetID = null;
             try
             {
                 var DataRows = from q in ObjXDocValConfig.Descendants("Row")
