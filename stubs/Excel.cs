@@ -19,6 +19,11 @@ namespace Microsoft.Office.Interop.Excel
     public class Application : _Application
     {
         public Workbooks Workbooks { get; } = new Workbooks();
+
+        /// <summary>No Excel process runs here, so there is nothing to quit.</summary>
+        public void Quit()
+        {
+        }
     }
 
     public class Workbooks
@@ -115,15 +120,15 @@ namespace Microsoft.Office.Interop.Excel
             this.range = range;
         }
 
-        /// <summary>One value fills every cell; a 2-D array fills the range from its top-left cell.</summary>
+        /// <summary>One value fills every cell; a 2-D array fills the range from its top-left cell, as far as the range reaches.</summary>
         public object Value2
         {
             set
             {
                 if (value is Array array && array.Rank == 2)
                 {
-                    for (int r = 0; r < array.GetLength(0); r++)
-                        for (int c = 0; c < array.GetLength(1); c++)
+                    for (int r = 0; r < Math.Min(array.GetLength(0), range.RowCount()); r++)
+                        for (int c = 0; c < Math.Min(array.GetLength(1), range.ColumnCount()); c++)
                             range.Cell(r + 1, c + 1).Value = array.GetValue(r, c);
                 }
                 else

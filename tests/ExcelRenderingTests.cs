@@ -59,6 +59,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ASecondSummaryContextLeavesTheFirstInTheSummaryRow()
+        {
+            string instance = Repository.SampleInstance("Summaries", "asof_2026-03-31_LargeBorrowalAccountsMember_TotalMember", "asof_2026-03-31_ReportingOfBalanceInCurrentAccountMember_TotalMember");
+            File.Delete(Path.Combine(Repository.Root, "Render", "1039", "Summaries_Render.xlsx"));
+
+            Assert.Throws<ArgumentException>(() => new ClsCustomRendering().CRILCExcelRendering(1039, instance));
+
+            using (XLWorkbook book = Rendered("Summaries"))
+            {
+                Assert.Equal(new[] { "200000000", "1" }, new[] { "BK19", "A20" }.Select(c => Cell(book, "Sec-1 Exp_LargeBorr", c)));
+                Assert.Equal("5000000", Cell(book, "Sec-3_CurrAcc", "F27"));
+            }
+        }
+
+        [Fact]
         public void CRILCRenderingToExcelDividesAmountsWhenIsCRILCValueActualIsTrue()
         {
             Instance("Lakh");

@@ -91,6 +91,17 @@ namespace Tests
         }
 
         [Fact]
+        public void TheOlderReportPrintsATotalLineForEachCurrentAccountTotal()
+        {
+            string instance = Repository.SampleInstance("Totals", "asof_2026-03-31_ReportingOfBalanceInCurrentAccountMember_TotalMember");
+
+            new ClsCustomRendering().CRILCHtmlRendering(1039, instance);
+
+            string html = Rendered(1039, "Totals_Render.html");
+            Assert.Equal(2, Regex.Matches(html, "<tr><td>Total</td><td></td><td></td><td></td><td></td><td>5000000</td>").Count);
+        }
+
+        [Fact]
         public void AnUnindentedInstanceRendersAsTheIndentedOne()
         {
             new ClsCustomRendering().CRILCRendering(1039, Sample);
@@ -257,6 +268,12 @@ namespace Tests
             Assert.Equal(new[] { "Ctx_1", "Ctx_2" }, renamed.Elements(Xbrli + "context").Select(c => c.Attribute("id").Value));
             Assert.Equal(new[] { "Ctx_1", "Ctx_2" }, renamed.Elements().Where(e => e.Name.Namespace == Rbi).Select(f => f.Attribute("contextRef").Value));
             Assert.Equal(original, File.ReadAllText(instance));
+
+            Instance("Named_Instance.xml", Context("Ctx_2"), Context("Ctx_1"), Fact("BankCode", "Ctx_2", "BANK01"), Fact("ReturnName", "Ctx_1", "CRILC"));
+            new ClsInstanceContextNameChange().ChangeContextName(folder, "Named_Instance.xml", "Renamed_Instance.xml", out isSuccess);
+            renamed = XDocument.Load(folder + "Renamed_Instance.xml").Root;
+            Assert.Equal(new[] { "Ctx_1", "Ctx_2" }, renamed.Elements(Xbrli + "context").Select(c => c.Attribute("id").Value));
+            Assert.Equal(new[] { "Ctx_1", "Ctx_2" }, renamed.Elements().Where(e => e.Name.Namespace == Rbi).Select(f => f.Attribute("contextRef").Value));
         }
     }
 }

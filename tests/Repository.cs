@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.IO;
+using System.Linq;
 using System.Xml.Linq;
 using Xunit;
 
@@ -26,11 +27,26 @@ namespace Tests
         }
 
         /// <summary>A copy of the example's instance, as Instance/&lt;name&gt;_Instance.xml under the repository; returns its full path.</summary>
-        public static string SampleInstance(string name)
+        /// <param name="copied">Ids of contexts that are copied with their facts, right after themselves, with "Other" before the id's last part.</param>
+        public static string SampleInstance(string name, params string[] copied)
         {
             string path = Path.Combine(Root, "Instance", name + "_Instance.xml");
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.Copy("CRILC_Instance.xml", path, true);
+            if (copied.Length > 0)
+            {
+                XDocument instance = XDocument.Load(path);
+                foreach (string id in copied)
+                {
+                    foreach (XElement original in instance.Root.Elements().Where(e => (string)e.Attribute("id") == id || (string)e.Attribute("contextRef") == id).ToList())
+                    {
+                        var copy = new XElement(original);
+                        copy.SetAttributeValue(original.Attribute("id") != null ? "id" : "contextRef", id.Insert(id.LastIndexOf('_') + 1, "Other"));
+                        original.AddAfterSelf(copy);
+                    }
+                }
+                instance.Save(path);
+            }
             return path;
         }
 

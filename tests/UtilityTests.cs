@@ -22,6 +22,7 @@ namespace Tests
         [InlineData("abcde", 4, 4, false)]
         [InlineData("first.last@mail.example.com", 5, 0, true)]
         [InlineData("first@last@mail.com", 5, 0, false)]
+        [InlineData("ops@bank24.example.travel", 5, 0, true)]
         [InlineData("abc", 6, 3, true)]
         [InlineData("ab", 6, 3, false)]
         [InlineData("0123", 7, 0, true)]

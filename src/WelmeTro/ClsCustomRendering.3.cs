@@ -541,7 +541,8 @@ namespace WelmeTro
                 // Detail rows start at row 20. For example, 3 rows give A20:BX22. Columns no case
                 // filled stay null.
                 oRange = w1.Range["A20", "BX" + (rowCnt + 19)];
-                oRange.Value2 = strLargeBorr;
+                if (rowCnt > 0)
+                    oRange.Value2 = strLargeBorr;
 
 
                 // The Sec-1 summary row comes from contexts with no typed dimensions and exactly
@@ -561,9 +562,10 @@ namespace WelmeTro
                     }
                 }
 
-                // Sized for exactly one row. A second matching context would raise rowCnt to 1 and
-                // index past the array. This row has no serial number, so column 0 stays empty.
-                strLargeBorr = new string[1, 76];
+                // One row for each matching context, and one empty row when none matches. The
+                // range below holds one row, so only the first context's row is shown. This row has
+                // no serial number, so column 0 stays empty.
+                strLargeBorr = new string[Math.Max(cnt2, 1), 76];
                 rowCnt = 0;
                 foreach (string ctext in lstContext)
                 {
@@ -914,7 +916,8 @@ namespace WelmeTro
                 w1.Activate();
                 // Write-off rows start at row 12. For example, 2 rows give A12:P13.
                 oRange = w1.Range["A12", "P" + (rowCnt + 11)];
-                oRange.Value2 = strLargeBorr;
+                if (rowCnt > 0)
+                    oRange.Value2 = strLargeBorr;
 
                 //ReportingOfLargeBorrowingWrittenOffLIST 
                 lstContext = new List<string>();
@@ -1077,7 +1080,8 @@ namespace WelmeTro
                 w1.Activate();
                 // Current-account rows start at row 29. For example, 3 rows give A29:H31.
                 oRange = w1.Range["A29", "H" + (rowCnt + 28)];
-                oRange.Value2 = strSec3;
+                if (rowCnt > 0)
+                    oRange.Value2 = strSec3;
 
                 lstContextID = new List<string>();
                 // The Sec-3 summary uses contexts with no typed dimensions but the same member and
@@ -1096,9 +1100,9 @@ namespace WelmeTro
                     }
                 }
 
-                // Sized for one row with index 0 left empty. A second matching context would index
-                // past the array.
-                strSec3 = new string[1, 8];
+                // One row for each matching context, and one empty row when none matches, with
+                // index 0 left empty. The range below holds one row, so only the first is shown.
+                strSec3 = new string[Math.Max(cnt3, 1), 8];
                 rowCnt = 0;
                 foreach (string cText in lstContextID)
                 {
@@ -1235,15 +1239,15 @@ namespace WelmeTro
                 w1.Activate();
                 // Non-cooperative rows start at row 7. For example, 4 rows give A7:H10.
                 oRange = w1.Range["A7", "H" + (rowCnt + 6)];
-                oRange.Value2 = strSec4;
+                if (rowCnt > 0)
+                    oRange.Value2 = strSec4;
 
                 #region For Render File Save
 
                 // The output name is the instance file name with its extension removed and
                 // "_Instance" replaced by "_Render", plus ".xlsx". For example, "R1_Instance.xml"
-                // becomes "R1_Render.xlsx". Replace removes every occurrence of the extension
-                // text, not only the trailing one.
-                string strRenderFilename = (new FileInfo(strInstancePath).Name.Replace(new FileInfo(strInstancePath).Extension, "").Replace("_Instance", "_Render")) + ".xlsx";
+                // becomes "R1_Render.xlsx".
+                string strRenderFilename = (Path.GetFileNameWithoutExtension(strInstancePath).Replace("_Instance", "_Render")) + ".xlsx";
                 // Output goes to RepositoryPath + RenderPath + return id. The folder is created on
                 // first use.
                 if (!Directory.Exists(ConfigurationManager.AppSettings["RepositoryPath"] + ConfigurationManager.AppSettings["RenderPath"] + intReturnId))
@@ -1263,10 +1267,12 @@ namespace WelmeTro
                     oWB = null; // remove pointer
                 }
 
-                // Once oApp is null, finally skips both ExcelKiller and the second release.
-                // ExcelKiller therefore runs only when an exception left oApp set.
+                // Excel is quit before it is released. Once oApp is null, finally skips both
+                // ExcelKiller and the second release. ExcelKiller therefore runs only when an
+                // exception left oApp set.
                 if (oApp != null)
                 {
+                    oApp.Quit();
                     Marshal.ReleaseComObject(oApp); // kill
                     oApp = null; // remove pointer
                 }

@@ -25,7 +25,7 @@ namespace WelmeTro
             // into "_Render", plus ".html". For example, "R42_Instance.xml" becomes
             // "R42_Render.html". A name without "_Instance" only has its extension swapped, so
             // "abc.xml" becomes "abc.html".
-            string FileName = (new FileInfo(strInstancePath).Name).Replace(new FileInfo(strInstancePath).Extension, "").Replace("_Instance", "_Render") + ".html";
+            string FileName = Path.GetFileNameWithoutExtension(strInstancePath).Replace("_Instance", "_Render") + ".html";
 
             // The folder is RepositoryPath/RenderPath/returnId, for example Repo\Render\42.
             // Path.Combine drops the earlier parts when a later setting is rooted, and it throws
@@ -1325,9 +1325,9 @@ td:first-child {
                 }
             }
 
-            // Only one Total row is allocated here, so Section 3 always prints exactly one Total
-            // line, blank when no context matched.
-            output = new string[1, 7];
+            // One Total row is allocated for each matching context, and one blank Total line is
+            // printed when no context matched.
+            output = new string[Math.Max(arrayLenght, 1), 7];
             rowCount1 = 0;
 
             foreach (string cText in Context_Section3)

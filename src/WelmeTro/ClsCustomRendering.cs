@@ -551,11 +551,9 @@ namespace WelmeTro
                 sb.Append(FooterHTML); 
 
 
-                // Replace removes the extension text wherever it occurs in the name, not only at
-                // the end. Then "_Instance" becomes "_Render", so "R42_Instance.xml" gives
-                // "R42_Render.html". A name without "_Instance" only gets ".html" appended.
-                string StrReportName = new FileInfo(StrInstancePath).Name.Replace(
-                                   new FileInfo(StrInstancePath).Extension, "");
+                // The extension is dropped and "_Instance" becomes "_Render", so "R42_Instance.xml"
+                // gives "R42_Render.html". A name without "_Instance" only gets ".html" appended.
+                string StrReportName = Path.GetFileNameWithoutExtension(StrInstancePath);
                 StrReportName = StrReportName.Replace("_Instance", "_Render") + ".html";
 
 

@@ -34,23 +34,25 @@ namespace WelmeTro
                 {
                     string name = String.Empty;
                     initId = initId + 1;
-                    name = @"'Ctx_" + initId.ToString() + @"'";
+                    // The new id carries \uFFFF, which no XML text can hold, until every old id is
+                    // replaced, so a later old id such as "Ctx_1" never matches a new one.
+                    name = @"'Ctx_" + initId.ToString() + "\uFFFF'";
                     if (xElement.Attributes["id"] != null)
                         cName = Convert.ToString(xElement.Attributes["id"].Value);
                     lYr.Add(cName);
-                    // Single-quoted occurrences take priority. Double-quoted ones are rewritten
-                    // only when no single-quoted form exists. The new id is always written in
-                    // single quotes.
+                    // Single- and double-quoted occurrences are both rewritten. The new id is
+                    // always written in single quotes.
                     if (str.Contains("'" + cName + "'"))
                     {
                         str = str.Replace("'" + cName + "'", name);
                     }
-                    else if (str.Contains(@"""" + cName + @""""))
+                    if (str.Contains(@"""" + cName + @""""))
                     {
                         str = str.Replace(@"""" + cName + @"""", name);
                     }
 
                 }
+                str = str.Replace("\uFFFF", "");
                 // Any existing output file is replaced.
                 if (File.Exists(newInsFilePath))
                 {
