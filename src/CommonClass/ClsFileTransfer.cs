@@ -67,7 +67,6 @@ namespace CommonClass
 
                         using (var sftp = new SftpClient(hostname, port, username, privateKeyFile))
                         {
-
                             sftp.HostKeyReceived += TrustKnownHostKey;
                             sftp.Connect();
                             // UploadFile below gets a bare file name, so the file lands in
@@ -325,7 +324,6 @@ namespace CommonClass
 
                                 using (var sftp = new SftpClient(hostname, port, username, privateKeyFile))
                                 {
-
                                     sftp.HostKeyReceived += TrustKnownHostKey;
                                     sftp.Connect();
                                     sftp.ChangeDirectory(destinationFolder);
