@@ -15,9 +15,9 @@ namespace Tests
     public class ExcelRenderingTests
     {
         /// <summary>A copy of the example's instance under a name of the test's own, so that each test reads its own workbook.</summary>
-        private static string Instance(string name)
+        private static string Instance(string name, params string[] copied)
         {
-            string path = Repository.SampleInstance(name);
+            string path = Repository.SampleInstance(name, copied);
             File.Delete(Path.Combine(Repository.Root, "Render", "1039", name + "_Render.xlsx"));
             return path;
         }
@@ -61,8 +61,7 @@ namespace Tests
         [Fact]
         public void ASecondSummaryContextLeavesTheFirstInTheSummaryRow()
         {
-            string instance = Repository.SampleInstance("Summaries", "asof_2026-03-31_LargeBorrowalAccountsMember_TotalMember", "asof_2026-03-31_ReportingOfBalanceInCurrentAccountMember_TotalMember");
-            File.Delete(Path.Combine(Repository.Root, "Render", "1039", "Summaries_Render.xlsx"));
+            string instance = Instance("Summaries", "asof_2026-03-31_LargeBorrowalAccountsMember_TotalMember", "asof_2026-03-31_ReportingOfBalanceInCurrentAccountMember_TotalMember");
 
             Assert.Throws<ArgumentException>(() => new ClsCustomRendering().CRILCExcelRendering(1039, instance));
 
