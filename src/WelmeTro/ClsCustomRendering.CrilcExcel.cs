@@ -81,19 +81,19 @@ namespace WelmeTro
                     // rows 4–8, with 216 and 217 swapped (217 → B7, 216 → B8).
                     switch (ContextRefCall.PropPubStrPrimaryElementHashCode)
                     {
-                        case 201:
+                        case constReturnName:
                             w1 = oWB.Sheets["General Information"] as Worksheet;
                             w1.Activate();
                             oRange = w1.Range["B4", "B4"];
                             oRange.Value2 = ContextRefCall.PropPubStrValue;
                             break;
-                        case 202:
+                        case constReturnCode:
                             w1 = oWB.Sheets["General Information"] as Worksheet;
                             w1.Activate();
                             oRange = w1.Range["B5", "B5"];
                             oRange.Value2 = ContextRefCall.PropPubStrValue;
                             break;
-                        case 203:
+                        case constNameOfReportingInstitution:
                             w1 = oWB.Sheets["General Information"] as Worksheet;
                             w1.Activate();
                             oRange = w1.Range["B6", "B6"];
@@ -101,89 +101,89 @@ namespace WelmeTro
                             break;
                         // Codes 4, 13, 14, 15, 16 and 211 are matched but write nothing. Code 12
                         // only activates the sheet.
-                        case 4:
+                        case constValidationStatus:
                             break;
-                        case 204:
+                        case constBankCode:
                             w1 = oWB.Sheets["General Information"] as Worksheet;
                             w1.Activate();
                             oRange = w1.Range["B7", "B7"];
                             oRange.Value2 = ContextRefCall.PropPubStrValue;
                             break;
-                        case 207:
+                        case constReportStatus:
                             w1 = oWB.Sheets["General Information"] as Worksheet;
                             w1.Activate();
                             oRange = w1.Range["B10", "B10"];
                             oRange.Value2 = ContextRefCall.PropPubStrValue;
                             break;
-                        case 212:
+                        case constReportingPeriodStartDate:
                             w1 = oWB.Sheets["General Information"] as Worksheet;
                             w1.Activate();
                             oRange = w1.Range["B15", "B15"];
                             oRange.Value2 = ContextRefCall.PropPubStrValue;
                             break;
-                        case 205:
+                        case constReportForThePeriodEnded:
                             w1 = oWB.Sheets["General Information"] as Worksheet;
                             w1.Activate();
                             oRange = w1.Range["B8", "B8"];
                             oRange.Value2 = ContextRefCall.PropPubStrValue;
                             break;
-                        case 206:
+                        case constReportingFrequency:
                             w1 = oWB.Sheets["General Information"] as Worksheet;
                             w1.Activate();
                             oRange = w1.Range["B9", "B9"];
                             oRange.Value2 = ContextRefCall.PropPubStrValue;
                             break;
-                        case 208:
+                        case constDateOfAudit:
                             w1 = oWB.Sheets["General Information"] as Worksheet;
                             w1.Activate();
                             oRange = w1.Range["B11", "B11"];
                             oRange.Value2 = ContextRefCall.PropPubStrValue;
                             break;
-                        case 209:
+                        case constReturnVersion:
                             w1 = oWB.Sheets["General Information"] as Worksheet;
                             w1.Activate();
                             oRange = w1.Range["B12", "B12"];
                             oRange.Value2 = ContextRefCall.PropPubStrValue;
                             break;
-                        case 12:
+                        case constDateOfReport:
                             w1 = oWB.Sheets["General Information"] as Worksheet;
                             w1.Activate();
                             break;
-                        case 210:
+                        case constWhetherNilReporting:
                             w1 = oWB.Sheets["General Information"] as Worksheet;
                             w1.Activate();
                             oRange = w1.Range["B13", "B13"];
                             oRange.Value2 = ContextRefCall.PropPubStrValue;
                             break;
-                        case 213:
+                        case constNameOfSignatory:
                             w1 = oWB.Sheets["Authorised Signatory"] as Worksheet;
                             w1.Activate();
                             oRange = w1.Range["B4", "B4"];
                             oRange.Value2 = ContextRefCall.PropPubStrValue;
                             break;
-                        case 214:
+                        case constDesignationOfSignatory:
                             w1 = oWB.Sheets["Authorised Signatory"] as Worksheet;
                             w1.Activate();
                             oRange = w1.Range["B5", "B5"];
                             oRange.Value2 = ContextRefCall.PropPubStrValue;
                             break;
-                        case 15:
+                        case constPlaceOfSignature:
                             break;
-                        case 16:
+                        case constDateOfDocumentAuthorisation:
                             break;
-                        case 215:
+                        case constAuthorisedSignatoryMobileNumber:
                             w1 = oWB.Sheets["Authorised Signatory"] as Worksheet;
                             w1.Activate();
                             oRange = w1.Range["B6", "B6"];
                             oRange.Value2 = ContextRefCall.PropPubStrValue;
                             break;
-                        case 217:
+                        case constEMailIDOfAuthorisedReportingOfficial:
                             w1 = oWB.Sheets["Authorised Signatory"] as Worksheet;
                             w1.Activate();
                             oRange = w1.Range["B7", "B7"];
                             oRange.Value2 = ContextRefCall.PropPubStrValue;
                             break;
-                        case 216:
+                        case constAuthorisedSignatoryLandlineNumber:
                             w1 = oWB.Sheets["Authorised Signatory"] as Worksheet;
                             w1.Activate();
                             oRange = w1.Range["B8", "B8"];
@@ -193,7 +193,7 @@ namespace WelmeTro
                             break;
                         case 14:
                             break;
-                        case 211:
+                        case constGeneralRemarks:
                             break;
 
 
@@ -293,25 +293,25 @@ namespace WelmeTro
                     {
                         switch (dom.PropPubStrDimensionHashCode)
                         {
-                            case 1001:
+                            case constCustomerPermanentAccountNumberAxis:
                                 strLargeBorr[rowCnt, 1] = dom.PropPubStrDomain;
                                 break;
-                            case 1002:
+                            case constCustomerNameAxis:
                                 strLargeBorr[rowCnt, 2] = dom.PropPubStrDomain;
                                 break;
-                            case 1005:
+                            case constGroupBorrowerCode:
                                 strLargeBorr[rowCnt, 5] = dom.PropPubStrDomain;
                                 break;
-                            case 1006:
+                            case constGroupAxis:
                                 strLargeBorr[rowCnt, 6] = dom.PropPubStrDomain;
                                 break;
-                            case 1007:
+                            case constIndustryCodeAxis:
                                 strLargeBorr[rowCnt, 7] = dom.PropPubStrDomain;
                                 break;
-                            case 1008:
+                            case constIndustryNameAxis:
                                 strLargeBorr[rowCnt, 8] = dom.PropPubStrDomain;
                                 break;
-                            case 1011:
+                            case constLeadBankNameAxis:
                                 strLargeBorr[rowCnt, 11] = dom.PropPubStrDomain;
                                 break;
                         }
@@ -325,208 +325,208 @@ namespace WelmeTro
                         // and 65 are multiplied by 100.
                         switch (refCall.PropPubStrPrimaryElementHashCode)
                         {
-                            case 1003:
+                            case constLegalEntityIdentifier:
                                 strLargeBorr[rowCnt, 3] = refCall.PropPubStrValue;
                                 break;
-                            case 1004:
+                            case constCorporateIdentityNumber:
                                 strLargeBorr[rowCnt, 4] = refCall.PropPubStrValue;
                                 break;
-                            case 1009:
+                            case constSectorCodeMaster:
                                 strLargeBorr[rowCnt, 9] = refCall.PropPubStrValue;
                                 break;
-                            case 1010:
+                            case constBankingArrangementMaster:
                                 strLargeBorr[rowCnt, 10] = refCall.PropPubStrValue;
                                 break;
-                            case 1012:
+                            case constInternalRating:
                                 strLargeBorr[rowCnt, 12] = refCall.PropPubStrValue;
                                 break;
-                            case 1013:
+                            case constExternalRating:
                                 strLargeBorr[rowCnt, 13] = refCall.PropPubStrValue;
                                 break;
-                            case 1014:
+                            case constAssetClassificationRLCMaster:
                                 strLargeBorr[rowCnt, 14] = refCall.PropPubStrValue;
                                 break;
-                            case 1015:
+                            case constDateOfNPAClassifiaction:
                                 strLargeBorr[rowCnt, 15] = refCall.PropPubStrValue;
                                 break;
-                            case 1016:
+                            case constDateFromWhichRestructuringSchemeBecameEfectiveIfAnyOfTheFacilityIsRestructured:
                                 strLargeBorr[rowCnt, 16] = refCall.PropPubStrValue;
                                 break;
-                            case 1017:
+                            case constBorrowerClassificationMaster:
                                 strLargeBorr[rowCnt, 17] = refCall.PropPubStrValue;
                                 break;
-                            case 1018:
+                            case constDateOfClassificationAsWilfulDefault:
                                 strLargeBorr[rowCnt, 18] = refCall.PropPubStrValue;
                                 break;
-                            case 1019:
+                            case constWhetherClassifiedAsRFAOrFraud:
                                 strLargeBorr[rowCnt, 19] = refCall.PropPubStrValue;
                                 break;
-                            case 1020:
+                            case constDateOfClassificationAsRFAOrFraud:
                                 strLargeBorr[rowCnt, 20] = refCall.PropPubStrValue;
                                 break;
-                            case 1021:
+                            case constNPADueToForeignCountryRegulation:
                                 strLargeBorr[rowCnt, 21] = refCall.PropPubStrValue;
                                 break;
-                            case 1022:
+                            case constTypeOfSMAMaster:
                                 strLargeBorr[rowCnt, 22] = refCall.PropPubStrValue;
                                 break;
-                            case 1023:
+                            case constDateOfSMAClassifiaction:
                                 strLargeBorr[rowCnt, 23] = refCall.PropPubStrValue;
                                 break;
-                            case 1024:
+                            case constResolutionPlanStatusMaster:
                                 strLargeBorr[rowCnt, 24] = refCall.PropPubStrValue;
                                 break;
-                            case 1025:
+                            case constDateOfFilingWithNCLT:
                                 strLargeBorr[rowCnt, 25] = refCall.PropPubStrValue;
                                 break;
-                            case 1026:
+                            case constDateOfAdmissionInNCLT:
                                 strLargeBorr[rowCnt, 26] = refCall.PropPubStrValue;
                                 break;
-                            case 1027:
+                            case constLoanBuyoutOrTakeoverStatusMaster:
                                 strLargeBorr[rowCnt, 27] = refCall.PropPubStrValue;
                                 break;
-                            case 1028:
+                            case constDateOfBuyoutOrTakeover:
                                 strLargeBorr[rowCnt, 28] = refCall.PropPubStrValue;
                                 break;
-                            case 1029:
+                            case constWhetherHavingCCOrODFacility:
                                 strLargeBorr[rowCnt, 29] = refCall.PropPubStrValue;
                                 break;
-                            case 1030:
+                            case constAggregateWorkingCapitalLimitSanctionedForFundedExposure:
                                 strLargeBorr[rowCnt, 30] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1031:
+                            case constIntradayCreditLimitOfAggregateWorkingCapitalLimitSanctionedForFundedExposure:
                                 strLargeBorr[rowCnt, 31] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1032:
+                            case constAggregateLimitSanctionedForFundedExposure:
                                 strLargeBorr[rowCnt, 32] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1033:
+                            case constAmountOutstandingForFundedExposureForCashAndCreditOverdraft:
                                 strLargeBorr[rowCnt, 33] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1034:
+                            case constAmountOutstandingForFundedExposureForWorkingCapitalDemandLoan:
                                 strLargeBorr[rowCnt, 34] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1035:
+                            case constAmountOutstandingForFundedExposureForInlandBills:
                                 strLargeBorr[rowCnt, 35] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1036:
+                            case constAmountOutstandingForFundedExposureForPackingCredit:
                                 strLargeBorr[rowCnt, 36] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1037:
+                            case constAmountOutstandingForFundedExposureForExportBills:
                                 strLargeBorr[rowCnt, 37] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1038:
+                            case constAmountOutstandingForFundedExposureForTermLoan:
                                 strLargeBorr[rowCnt, 38] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1039:
+                            case constAmountOutstandingForFundedExposureForBillsDiscountedInRespectOfSalesOnDeferredPaymentBasis:
                                 strLargeBorr[rowCnt, 39] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1040:
+                            case constAmountOutstandingForFundedExposureForOtherFundedExposures:
                                 strLargeBorr[rowCnt, 40] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1041:
+                            case constAggregateAmountOutstandingForFundedExposure:
                                 strLargeBorr[rowCnt, 41] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1042:
+                            case constAmountEligibleForNettingFromFundedExposure:
                                 strLargeBorr[rowCnt, 42] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1043:
+                            case constFundedCreditExposure:
                                 strLargeBorr[rowCnt, 43] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1044:
+                            case constAggregateAmountOutstandingForSecuredFundedExposure:
                                 strLargeBorr[rowCnt, 44] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1045:
+                            case constAggregateLimitSanctionedForNonFundedExposure:
                                 strLargeBorr[rowCnt, 45] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1046:
+                            case constAmountOutstandingForNonFundedExposureForLetterOfCredit:
                                 strLargeBorr[rowCnt, 46] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1047:
+                            case constAmountOutstandingForNonFundedExposureForGuarantees:
                                 strLargeBorr[rowCnt, 47] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1048:
+                            case constAmountOutstandingForNonFundedExposureForAcceptances:
                                 strLargeBorr[rowCnt, 48] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1049:
+                            case constAmountOfForeignExchangeContracts:
                                 strLargeBorr[rowCnt, 49] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1050:
+                            case constAmountOfInterestRateDerivativesIncludingForeignInterestRateDerivatives:
                                 strLargeBorr[rowCnt, 50] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1051:
+                            case constAmountOutstandingForFundedExposureForOtherNonFundedExposures:
                                 strLargeBorr[rowCnt, 51] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1052:
+                            case constAggregateAmountOutstandingForNonFundedExposure:
                                 strLargeBorr[rowCnt, 52] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1053:
+                            case constAmountEligibleForNettingFromNonFundedExposure:
                                 strLargeBorr[rowCnt, 53] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1054:
+                            case constNonFundedCreditExposure:
                                 strLargeBorr[rowCnt, 54] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1055:
+                            case constAggregateLimitSanctioned:
                                 strLargeBorr[rowCnt, 55] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1056:
+                            case constAggregateAmountOutstanding:
                                 strLargeBorr[rowCnt, 56] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1057:
+                            case constTotalAmountOutstandingOfWhichAdditionalFinanceClassifiedAsStandard:
                                 strLargeBorr[rowCnt, 57] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1058:
+                            case constAggregateCreditExposure:
                                 strLargeBorr[rowCnt, 58] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1059:
+                            case constAggregateCreditExposurePostCRMAndPostCCF:
                                 strLargeBorr[rowCnt, 59] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1060:
+                            case constAggregateCreditExposureAsPercentageOfCapitalFunds:
                                 strLargeBorr[rowCnt, 60] = (Convert.ToDouble(refCall.PropPubStrValue) * 100).ToString();
                                 break;
-                            case 1061:
+                            case constAggregateInvestmentExposure:
                                 strLargeBorr[rowCnt, 61] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1062:
+                            case constAggregateExposure:
                                 strLargeBorr[rowCnt, 62] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1063:
+                            case constOfTotalExposureForeignCurrencyExposure:
                                 strLargeBorr[rowCnt, 63] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1064:
+                            case constAggregateExposurePostCRMAndPostCCF:
                                 strLargeBorr[rowCnt, 64] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1065:
+                            case constAggregateExposureAsPercentageOfCapitalFunds:
                                 strLargeBorr[rowCnt, 65] = (Convert.ToDouble(refCall.PropPubStrValue) * 100).ToString();
                                 break;
-                            case 1066:
+                            case constExposureThroughOverseasBranchesOfIndianBanksOutOfTotalExposure:
                                 strLargeBorr[rowCnt, 66] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1067:
+                            case constAmountOfAggregateProvisionsHeldForNPAs:
                                 strLargeBorr[rowCnt, 67] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1068:
+                            case constDICGCAndOtherClaims:
                                 strLargeBorr[rowCnt, 68] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1069:
+                            case constAmountOfUnsecuredAmountOutstandingOfTotalAmountOutstanding:
                                 strLargeBorr[rowCnt, 69] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1070:
+                            case constBalanceInCurrentAccounts:
                                 strLargeBorr[rowCnt, 70] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1071:
+                            case constAmountWrittenOffOutstandingInTheBooksOfTheBank:
                                 strLargeBorr[rowCnt, 71] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1072:
+                            case constDateWhenPrudentiallyOrTechnicallyWrittenOff:
                                 strLargeBorr[rowCnt, 72] = refCall.PropPubStrValue;
                                 break;
-                            case 1073:
+                            case constWriteOffThroughSettlement:
                                 strLargeBorr[rowCnt, 73] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1074:
+                            case constOtherWriteOffs:
                                 strLargeBorr[rowCnt, 74] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1075:
+                            case constAggregateWriteOffs:
                                 strLargeBorr[rowCnt, 75] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
                         }
@@ -575,25 +575,25 @@ namespace WelmeTro
                     {
                         switch (dom.PropPubStrDimensionHashCode)
                         {
-                            case 1001:
+                            case constCustomerPermanentAccountNumberAxis:
                                 strLargeBorr[rowCnt, 1] = dom.PropPubStrDomain;
                                 break;
-                            case 1002:
+                            case constCustomerNameAxis:
                                 strLargeBorr[rowCnt, 2] = dom.PropPubStrDomain;
                                 break;
-                            case 1005:
+                            case constGroupBorrowerCode:
                                 strLargeBorr[rowCnt, 5] = dom.PropPubStrDomain;
                                 break;
-                            case 1006:
+                            case constGroupAxis:
                                 strLargeBorr[rowCnt, 6] = dom.PropPubStrDomain;
                                 break;
-                            case 1007:
+                            case constIndustryCodeAxis:
                                 strLargeBorr[rowCnt, 7] = dom.PropPubStrDomain;
                                 break;
-                            case 1008:
+                            case constIndustryNameAxis:
                                 strLargeBorr[rowCnt, 8] = dom.PropPubStrDomain;
                                 break;
-                            case 1011:
+                            case constLeadBankNameAxis:
                                 strLargeBorr[rowCnt, 11] = dom.PropPubStrDomain;
                                 break;
                         }
@@ -602,210 +602,210 @@ namespace WelmeTro
                     {
                         switch (refCall.PropPubStrPrimaryElementHashCode)
                         {
-                            case 1003:
+                            case constLegalEntityIdentifier:
                                 strLargeBorr[rowCnt, 3] = refCall.PropPubStrValue;
                                 break;
-                            case 1004:
+                            case constCorporateIdentityNumber:
                                 strLargeBorr[rowCnt, 4] = refCall.PropPubStrValue;
                                 break;
-                            case 1009:
+                            case constSectorCodeMaster:
                                 strLargeBorr[rowCnt, 9] = refCall.PropPubStrValue;
                                 break;
-                            case 1010:
+                            case constBankingArrangementMaster:
                                 strLargeBorr[rowCnt, 10] = refCall.PropPubStrValue;
                                 break;
-                            case 1012:
+                            case constInternalRating:
                                 strLargeBorr[rowCnt, 12] = refCall.PropPubStrValue;
                                 break;
-                            case 1013:
+                            case constExternalRating:
                                 strLargeBorr[rowCnt, 13] = refCall.PropPubStrValue;
                                 break;
-                            case 1014:
+                            case constAssetClassificationRLCMaster:
                                 strLargeBorr[rowCnt, 14] = refCall.PropPubStrValue;
                                 break;
-                            case 1015:
+                            case constDateOfNPAClassifiaction:
                                 strLargeBorr[rowCnt, 15] = refCall.PropPubStrValue;
                                 break;
-                            case 1016:
+                            case constDateFromWhichRestructuringSchemeBecameEfectiveIfAnyOfTheFacilityIsRestructured:
                                 strLargeBorr[rowCnt, 16] = refCall.PropPubStrValue;
                                 break;
-                            case 1017:
+                            case constBorrowerClassificationMaster:
                                 strLargeBorr[rowCnt, 17] = refCall.PropPubStrValue;
                                 break;
                             // Unlike the detail rows, 1021 goes to column 18 and 1018–1020 shift
                             // one place right to columns 19–21.
-                            case 1021:
+                            case constNPADueToForeignCountryRegulation:
                                 strLargeBorr[rowCnt, 18] = refCall.PropPubStrValue;
                                 break;
-                            case 1018:
+                            case constDateOfClassificationAsWilfulDefault:
                                 strLargeBorr[rowCnt, 19] = refCall.PropPubStrValue;
                                 break;
-                            case 1019:
+                            case constWhetherClassifiedAsRFAOrFraud:
                                 strLargeBorr[rowCnt, 20] = refCall.PropPubStrValue;
                                 break;
-                            case 1020:
+                            case constDateOfClassificationAsRFAOrFraud:
                                 strLargeBorr[rowCnt, 21] = refCall.PropPubStrValue;
                                 break;
-                            case 1022:
+                            case constTypeOfSMAMaster:
                                 strLargeBorr[rowCnt, 22] = refCall.PropPubStrValue;
                                 break;
-                            case 1023:
+                            case constDateOfSMAClassifiaction:
                                 strLargeBorr[rowCnt, 23] = refCall.PropPubStrValue;
                                 break;
-                            case 1024:
+                            case constResolutionPlanStatusMaster:
                                 strLargeBorr[rowCnt, 24] = refCall.PropPubStrValue;
                                 break;
-                            case 1025:
+                            case constDateOfFilingWithNCLT:
                                 strLargeBorr[rowCnt, 25] = refCall.PropPubStrValue;
                                 break;
-                            case 1026:
+                            case constDateOfAdmissionInNCLT:
                                 strLargeBorr[rowCnt, 26] = refCall.PropPubStrValue;
                                 break;
-                            case 1027:
+                            case constLoanBuyoutOrTakeoverStatusMaster:
                                 strLargeBorr[rowCnt, 27] = refCall.PropPubStrValue;
                                 break;
-                            case 1028:
+                            case constDateOfBuyoutOrTakeover:
                                 strLargeBorr[rowCnt, 28] = refCall.PropPubStrValue;
                                 break;
-                            case 1029:
+                            case constWhetherHavingCCOrODFacility:
                                 strLargeBorr[rowCnt, 29] = refCall.PropPubStrValue;
                                 break;
-                            case 1030:
+                            case constAggregateWorkingCapitalLimitSanctionedForFundedExposure:
                                 strLargeBorr[rowCnt, 30] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1031:
+                            case constIntradayCreditLimitOfAggregateWorkingCapitalLimitSanctionedForFundedExposure:
                                 strLargeBorr[rowCnt, 31] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1032:
+                            case constAggregateLimitSanctionedForFundedExposure:
                                 strLargeBorr[rowCnt, 32] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1033:
+                            case constAmountOutstandingForFundedExposureForCashAndCreditOverdraft:
                                 strLargeBorr[rowCnt, 33] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1034:
+                            case constAmountOutstandingForFundedExposureForWorkingCapitalDemandLoan:
                                 strLargeBorr[rowCnt, 34] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1035:
+                            case constAmountOutstandingForFundedExposureForInlandBills:
                                 strLargeBorr[rowCnt, 35] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1036:
+                            case constAmountOutstandingForFundedExposureForPackingCredit:
                                 strLargeBorr[rowCnt, 36] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1037:
+                            case constAmountOutstandingForFundedExposureForExportBills:
                                 strLargeBorr[rowCnt, 37] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1038:
+                            case constAmountOutstandingForFundedExposureForTermLoan:
                                 strLargeBorr[rowCnt, 38] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1039:
+                            case constAmountOutstandingForFundedExposureForBillsDiscountedInRespectOfSalesOnDeferredPaymentBasis:
                                 strLargeBorr[rowCnt, 39] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1040:
+                            case constAmountOutstandingForFundedExposureForOtherFundedExposures:
                                 strLargeBorr[rowCnt, 40] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1041:
+                            case constAggregateAmountOutstandingForFundedExposure:
                                 strLargeBorr[rowCnt, 41] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1042:
+                            case constAmountEligibleForNettingFromFundedExposure:
                                 strLargeBorr[rowCnt, 42] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1043:
+                            case constFundedCreditExposure:
                                 strLargeBorr[rowCnt, 43] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1044:
+                            case constAggregateAmountOutstandingForSecuredFundedExposure:
                                 strLargeBorr[rowCnt, 44] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1045:
+                            case constAggregateLimitSanctionedForNonFundedExposure:
                                 strLargeBorr[rowCnt, 45] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1046:
+                            case constAmountOutstandingForNonFundedExposureForLetterOfCredit:
                                 strLargeBorr[rowCnt, 46] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1047:
+                            case constAmountOutstandingForNonFundedExposureForGuarantees:
                                 strLargeBorr[rowCnt, 47] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1048:
+                            case constAmountOutstandingForNonFundedExposureForAcceptances:
                                 strLargeBorr[rowCnt, 48] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1049:
+                            case constAmountOfForeignExchangeContracts:
                                 strLargeBorr[rowCnt, 49] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1050:
+                            case constAmountOfInterestRateDerivativesIncludingForeignInterestRateDerivatives:
                                 strLargeBorr[rowCnt, 50] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1051:
+                            case constAmountOutstandingForFundedExposureForOtherNonFundedExposures:
                                 strLargeBorr[rowCnt, 51] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1052:
+                            case constAggregateAmountOutstandingForNonFundedExposure:
                                 strLargeBorr[rowCnt, 52] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1053:
+                            case constAmountEligibleForNettingFromNonFundedExposure:
                                 strLargeBorr[rowCnt, 53] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1054:
+                            case constNonFundedCreditExposure:
                                 strLargeBorr[rowCnt, 54] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1055:
+                            case constAggregateLimitSanctioned:
                                 strLargeBorr[rowCnt, 55] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1056:
+                            case constAggregateAmountOutstanding:
                                 strLargeBorr[rowCnt, 56] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1057:
+                            case constTotalAmountOutstandingOfWhichAdditionalFinanceClassifiedAsStandard:
                                 strLargeBorr[rowCnt, 57] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1058:
+                            case constAggregateCreditExposure:
                                 strLargeBorr[rowCnt, 58] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1059:
+                            case constAggregateCreditExposurePostCRMAndPostCCF:
                                 strLargeBorr[rowCnt, 59] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1060:
+                            case constAggregateCreditExposureAsPercentageOfCapitalFunds:
                                 strLargeBorr[rowCnt, 60] = (Convert.ToDouble(refCall.PropPubStrValue) * 100).ToString();
                                 break;
-                            case 1061:
+                            case constAggregateInvestmentExposure:
                                 strLargeBorr[rowCnt, 61] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1062:
+                            case constAggregateExposure:
                                 strLargeBorr[rowCnt, 62] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1063:
+                            case constOfTotalExposureForeignCurrencyExposure:
                                 strLargeBorr[rowCnt, 63] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1064:
+                            case constAggregateExposurePostCRMAndPostCCF:
                                 strLargeBorr[rowCnt, 64] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1065:
+                            case constAggregateExposureAsPercentageOfCapitalFunds:
                                 strLargeBorr[rowCnt, 65] = (Convert.ToDouble(refCall.PropPubStrValue) * 100).ToString();
                                 break;
-                            case 1066:
+                            case constExposureThroughOverseasBranchesOfIndianBanksOutOfTotalExposure:
                                 strLargeBorr[rowCnt, 66] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1067:
+                            case constAmountOfAggregateProvisionsHeldForNPAs:
                                 strLargeBorr[rowCnt, 67] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1068:
+                            case constDICGCAndOtherClaims:
                                 strLargeBorr[rowCnt, 68] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1069:
+                            case constAmountOfUnsecuredAmountOutstandingOfTotalAmountOutstanding:
                                 strLargeBorr[rowCnt, 69] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1070:
+                            case constBalanceInCurrentAccounts:
                                 strLargeBorr[rowCnt, 70] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1071:
+                            case constAmountWrittenOffOutstandingInTheBooksOfTheBank:
                                 strLargeBorr[rowCnt, 71] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1072:
+                            case constDateWhenPrudentiallyOrTechnicallyWrittenOff:
                                 strLargeBorr[rowCnt, 72] = refCall.PropPubStrValue;
                                 break;
-                            case 1073:
+                            case constWriteOffThroughSettlement:
                                 strLargeBorr[rowCnt, 73] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1074:
+                            case constOtherWriteOffs:
                                 strLargeBorr[rowCnt, 74] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1075:
+                            case constAggregateWriteOffs:
                                 strLargeBorr[rowCnt, 75] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
                         }
@@ -854,22 +854,22 @@ namespace WelmeTro
                     {
                         switch (dom.PropPubStrDimensionHashCode)
                         {
-                            case 1001:
+                            case constCustomerPermanentAccountNumberAxis:
                                 strLargeBorr[rowCnt, 1] = dom.PropPubStrDomain;
                                 break;
-                            case 1002:
+                            case constCustomerNameAxis:
                                 strLargeBorr[rowCnt, 2] = dom.PropPubStrDomain;
                                 break;
-                            case 1005:
+                            case constGroupBorrowerCode:
                                 strLargeBorr[rowCnt, 3] = dom.PropPubStrDomain;
                                 break;
-                            case 1006:
+                            case constGroupAxis:
                                 strLargeBorr[rowCnt, 4] = dom.PropPubStrDomain;
                                 break;
-                            case 1007:
+                            case constIndustryCodeAxis:
                                 strLargeBorr[rowCnt, 5] = dom.PropPubStrDomain;
                                 break;
-                            case 1008:
+                            case constIndustryNameAxis:
                                 strLargeBorr[rowCnt, 6] = dom.PropPubStrDomain;
                                 break;
                         }
@@ -880,31 +880,31 @@ namespace WelmeTro
                         {
                             // Codes 1017–1020 and 1072 are copied as reported. Codes 1071 and
                             // 1073–1075 are scaled through ValueAfterDivision.
-                            case 1017:
+                            case constBorrowerClassificationMaster:
                                 strLargeBorr[rowCnt, 7] = refCall.PropPubStrValue;
                                 break;
-                            case 1018:
+                            case constDateOfClassificationAsWilfulDefault:
                                 strLargeBorr[rowCnt, 8] = refCall.PropPubStrValue;
                                 break;
-                            case 1019:
+                            case constWhetherClassifiedAsRFAOrFraud:
                                 strLargeBorr[rowCnt, 9] = refCall.PropPubStrValue;
                                 break;
-                            case 1020:
+                            case constDateOfClassificationAsRFAOrFraud:
                                 strLargeBorr[rowCnt, 10] = refCall.PropPubStrValue;
                                 break;
-                            case 1071:
+                            case constAmountWrittenOffOutstandingInTheBooksOfTheBank:
                                 strLargeBorr[rowCnt, 11] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1072:
+                            case constDateWhenPrudentiallyOrTechnicallyWrittenOff:
                                 strLargeBorr[rowCnt, 12] = refCall.PropPubStrValue;
                                 break;
-                            case 1073:
+                            case constWriteOffThroughSettlement:
                                 strLargeBorr[rowCnt, 13] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1074:
+                            case constOtherWriteOffs:
                                 strLargeBorr[rowCnt, 14] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1075:
+                            case constAggregateWriteOffs:
                                 strLargeBorr[rowCnt, 15] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
                         }
@@ -951,22 +951,22 @@ namespace WelmeTro
                     {
                         switch (dom.PropPubStrDimensionHashCode)
                         {
-                            case 1001:
+                            case constCustomerPermanentAccountNumberAxis:
                                 strLargeBorr[rowCnt, 0] = dom.PropPubStrDomain;
                                 break;
-                            case 1002:
+                            case constCustomerNameAxis:
                                 strLargeBorr[rowCnt, 1] = dom.PropPubStrDomain;
                                 break;
-                            case 1005:
+                            case constGroupBorrowerCode:
                                 strLargeBorr[rowCnt, 2] = dom.PropPubStrDomain;
                                 break;
-                            case 1006:
+                            case constGroupAxis:
                                 strLargeBorr[rowCnt, 3] = dom.PropPubStrDomain;
                                 break;
-                            case 1007:
+                            case constIndustryCodeAxis:
                                 strLargeBorr[rowCnt, 4] = dom.PropPubStrDomain;
                                 break;
-                            case 1008:
+                            case constIndustryNameAxis:
                                 strLargeBorr[rowCnt, 5] = dom.PropPubStrDomain;
                                 break;
                         }
@@ -975,31 +975,31 @@ namespace WelmeTro
                     {
                         switch (refCall.PropPubStrPrimaryElementHashCode)
                         {
-                            case 1017:
+                            case constBorrowerClassificationMaster:
                                 strLargeBorr[rowCnt, 7] = refCall.PropPubStrValue;
                                 break;
-                            case 1018:
+                            case constDateOfClassificationAsWilfulDefault:
                                 strLargeBorr[rowCnt, 8] = refCall.PropPubStrValue;
                                 break;
-                            case 1019:
+                            case constWhetherClassifiedAsRFAOrFraud:
                                 strLargeBorr[rowCnt, 9] = refCall.PropPubStrValue;
                                 break;
-                            case 1020:
+                            case constDateOfClassificationAsRFAOrFraud:
                                 strLargeBorr[rowCnt, 10] = refCall.PropPubStrValue;
                                 break;
-                            case 1071:
+                            case constAmountWrittenOffOutstandingInTheBooksOfTheBank:
                                 strLargeBorr[rowCnt, 11] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1072:
+                            case constDateWhenPrudentiallyOrTechnicallyWrittenOff:
                                 strLargeBorr[rowCnt, 12] = refCall.PropPubStrValue;
                                 break;
-                            case 1073:
+                            case constWriteOffThroughSettlement:
                                 strLargeBorr[rowCnt, 13] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1074:
+                            case constOtherWriteOffs:
                                 strLargeBorr[rowCnt, 14] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1075:
+                            case constAggregateWriteOffs:
                                 strLargeBorr[rowCnt, 15] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
                         }
@@ -1042,10 +1042,10 @@ namespace WelmeTro
                     {
                         switch (dom.PropPubStrDimensionHashCode)
                         {
-                            case 1001:
+                            case constCustomerPermanentAccountNumberAxis:
                                 strSec3[rowCnt, 1] = dom.PropPubStrDomain;
                                 break;
-                            case 1002:
+                            case constCustomerNameAxis:
                                 strSec3[rowCnt, 2] = dom.PropPubStrDomain;
                                 break;
                         }
@@ -1056,19 +1056,19 @@ namespace WelmeTro
                         {
                             // Codes 83, 84 and 1070 are scaled through ValueAfterDivision. Codes
                             // 1029 and 110 are copied as reported.
-                            case 83:
+                            case constTotalCreditSummationDuringTheReportingPeriod:
                                 strSec3[rowCnt, 3] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 84:
+                            case constTotalDebitSummationDuringTheReportingPeriod:
                                 strSec3[rowCnt, 4] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1070:
+                            case constBalanceInCurrentAccounts:
                                 strSec3[rowCnt, 5] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1029:
+                            case constWhetherHavingCCOrODFacility:
                                 strSec3[rowCnt, 6] = refCall.PropPubStrValue;
                                 break;
-                            case 110:
+                            case constOnlyCurrentAccount:
                                 strSec3[rowCnt, 7] = refCall.PropPubStrValue;
                                 break;
                         }
@@ -1112,10 +1112,10 @@ namespace WelmeTro
                     {
                         switch (dom.PropPubStrDimensionHashCode)
                         {
-                            case 1001:
+                            case constCustomerPermanentAccountNumberAxis:
                                 strSec3[rowCnt, 1] = dom.PropPubStrDomain;
                                 break;
-                            case 1002:
+                            case constCustomerNameAxis:
                                 strSec3[rowCnt, 2] = dom.PropPubStrDomain;
                                 break;
                         }
@@ -1124,19 +1124,19 @@ namespace WelmeTro
                     {
                         switch (refCall.PropPubStrPrimaryElementHashCode)
                         {
-                            case 83:
+                            case constTotalCreditSummationDuringTheReportingPeriod:
                                 strSec3[rowCnt, 3] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 84:
+                            case constTotalDebitSummationDuringTheReportingPeriod:
                                 strSec3[rowCnt, 4] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1070:
+                            case constBalanceInCurrentAccounts:
                                 strSec3[rowCnt, 5] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
-                            case 1029:
+                            case constWhetherHavingCCOrODFacility:
                                 strSec3[rowCnt, 6] = refCall.PropPubStrValue;
                                 break;
-                            case 110:
+                            case constOnlyCurrentAccount:
                                 strSec3[rowCnt, 7] = refCall.PropPubStrValue;
                                 break;
                         }
@@ -1196,13 +1196,13 @@ namespace WelmeTro
                     {
                         switch (dom.PropPubStrDimensionHashCode)
                         {
-                            case 1001:
+                            case constCustomerPermanentAccountNumberAxis:
                                 strSec4[rowCnt, 0] = dom.PropPubStrDomain;
                                 break;
-                            case 1002:
+                            case constCustomerNameAxis:
                                 strSec4[rowCnt, 1] = dom.PropPubStrDomain;
                                 break;
-                            case 95:
+                            case constNameOfDirectorAxis:
                                 strSec4[rowCnt, 5] = dom.PropPubStrDomain;
                                 break;
                         }
@@ -1211,22 +1211,22 @@ namespace WelmeTro
                     {
                         switch (refCall.PropPubStrPrimaryElementHashCode)
                         {
-                            case 1062:  
+                            case constAggregateExposure:  
                                 strSec4[rowCnt, 2] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
 
-                            case 1056:
+                            case constAggregateAmountOutstanding:
                                 strSec4[rowCnt, 3] = ValueAfterDivision(refCall.PropPubStrValue, divider).ToString();
                                 break;
 
-                            case 85:
+                            case constReasonsForCategorisingAsNonCooperativeBorrower:
                                 strSec4[rowCnt, 4] = refCall.PropPubStrValue;
                                 break;
 
-                            case 86:
+                            case constDirectorIdentificationNumber:
                                 strSec4[rowCnt, 6] = refCall.PropPubStrValue;
                                 break;
-                            case 87:
+                            case constStatusOfDirectorMaster:
                                 strSec4[rowCnt, 7] = refCall.PropPubStrValue;
                                 break;
                                 

@@ -98,84 +98,84 @@ td:first-child {
                 {
                     // Each code selects the label and the table for the value. Codes 213–217, 15
                     // and 16 go to Sign Info, and the rest go to General Info.
-                    case 201:
+                    case constReturnName:
                         TableGeneralAttributes += "<tr><th>Return Name</th>";
                         TableGeneralAttributes += "<td>" + strEncodedValue + "</td></tr>";
                         break;
-                    case 202:
+                    case constReturnCode:
                         TableGeneralAttributes += "<tr><th>Return Code</th>";
                         TableGeneralAttributes += "<td>" + strEncodedValue + "</td></tr>";
                         break;
-                    case 203:
+                    case constNameOfReportingInstitution:
                         TableGeneralAttributes += "<tr><th>Name Of Reporting Institution</th>";
                         TableGeneralAttributes += "<td>" + strEncodedValue + "</td></tr>";
                         break;
-                    case 4:
+                    case constValidationStatus:
                         TableGeneralAttributes += "<tr><th>Validation Status</th>";
                         TableGeneralAttributes += "<td>" + strEncodedValue + "</td></tr>";
                         break;
-                    case 204:
+                    case constBankCode:
                         TableGeneralAttributes += "<tr><th>Bank Code</th>";
                         TableGeneralAttributes += "<td>" + strEncodedValue + "</td></tr>";
                         break;
-                    case 207:
+                    case constReportStatus:
                         TableGeneralAttributes += "<tr><th>Report Status</th>";
                         TableGeneralAttributes += "<td>" + strEncodedValue + "</td></tr>";
                         break;
-                    case 212:
+                    case constReportingPeriodStartDate:
                         TableGeneralAttributes += "<tr><th>Reporting Period Start Date</th>";
                         TableGeneralAttributes += "<td>" + strEncodedValue + "</td></tr>";
                         break;
-                    case 205:
+                    case constReportForThePeriodEnded:
                         TableGeneralAttributes += "<tr><th>Report For The Period Ended</th>";
                         TableGeneralAttributes += "<td>" + strEncodedValue + "</td></tr>";
                         break;
-                    case 206:
+                    case constReportingFrequency:
                         TableGeneralAttributes += "<tr><th>Reporting Frequency</th>";
                         TableGeneralAttributes += "<td>" + strEncodedValue + "</td></tr>";
                         break;
-                    case 208:
+                    case constDateOfAudit:
                         TableGeneralAttributes += "<tr><th>Date Of Audit</th>";
                         TableGeneralAttributes += "<td>" + strEncodedValue + "</td></tr>";
                         break;
-                    case 209:
+                    case constReturnVersion:
                         TableGeneralAttributes += "<tr><th>Return Version</th>";
                         TableGeneralAttributes += "<td>" + strEncodedValue + "</td></tr>";
                         break;
-                    case 12:
+                    case constDateOfReport:
                         TableGeneralAttributes += "<tr><th>Date Of Report</th>";
                         TableGeneralAttributes += "<td>" + strEncodedValue + "</td></tr>";
                         break;
-                    case 210:
+                    case constWhetherNilReporting:
                         TableGeneralAttributes += "<tr><th>Whether Nil Reporting</th>";
                         TableGeneralAttributes += "<td>" + strEncodedValue + "</td></tr>";
                         break;
 
-                    case 213:
+                    case constNameOfSignatory:
                         TableSignInfo += "<tr><th>Name Of Signatory</th>";
                         TableSignInfo += "<td>" + strEncodedValue + "</td></tr>";
                         break;
-                    case 214:
+                    case constDesignationOfSignatory:
                         TableSignInfo += "<tr><th>Designation Of Signatory</th>";
                         TableSignInfo += "<td>" + strEncodedValue + "</td></tr>";
                         break;
-                    case 15:
+                    case constPlaceOfSignature:
                         TableSignInfo += "<tr><th>Place Of Signature</th>";
                         TableSignInfo += "<td>" + strEncodedValue + "</td></tr>";
                         break;
-                    case 16:
+                    case constDateOfDocumentAuthorisation:
                         TableSignInfo += "<tr><th>Date Of Document Authorisation</th>";
                         TableSignInfo += "<td>" + strEncodedValue + "</td></tr>";
                         break;
-                    case 215:
+                    case constAuthorisedSignatoryMobileNumber:
                         TableSignInfo += "<tr><th>Mobile No Of Signatory</th>";
                         TableSignInfo += "<td>" + strEncodedValue + "</td></tr>";
                         break;
-                    case 217:
+                    case constEMailIDOfAuthorisedReportingOfficial:
                         TableSignInfo += "<tr><th>Email Id Of Signatory</th>";
                         TableSignInfo += "<td>" + strEncodedValue + "</td></tr>";
                         break;
-                    case 216:
+                    case constAuthorisedSignatoryLandlineNumber:
                         TableSignInfo += "<tr><th>Landline No Of Signatory</th>";
                         TableSignInfo += "<td>" + strEncodedValue + "</td></tr>";
                         break;
@@ -406,25 +406,25 @@ td:first-child {
                     // are ignored.
                     switch (var.PropPubStrDimensionHashCode)
                     {
-                        case 1001:
+                        case constCustomerPermanentAccountNumberAxis:
                             section1OutputArray[assginArrayIndex, 0] = var.PropPubStrDomain;//1001
                             break;
-                        case 1002:
+                        case constCustomerNameAxis:
                             section1OutputArray[assginArrayIndex, 1] = var.PropPubStrDomain;//1002
                             break;
-                        case 1005:
+                        case constGroupBorrowerCode:
                             section1OutputArray[assginArrayIndex, 4] = var.PropPubStrDomain;//1005
                             break;
-                        case 1006:
+                        case constGroupAxis:
                             section1OutputArray[assginArrayIndex, 5] = var.PropPubStrDomain;//1006
                             break;
-                        case 1007:
+                        case constIndustryCodeAxis:
                             section1OutputArray[assginArrayIndex, 6] = var.PropPubStrDomain;//1007
                             break;
-                        case 1008:
+                        case constIndustryNameAxis:
                             section1OutputArray[assginArrayIndex, 7] = var.PropPubStrDomain;//1008
                             break;
-                        case 1011:
+                        case constLeadBankNameAxis:
                             section1OutputArray[assginArrayIndex, 10] = var.PropPubStrDomain;//1011
                             break;
                     }
@@ -441,215 +441,215 @@ td:first-child {
                     // same key, the later fact wins.
                     switch (var.PropPubStrPrimaryElementHashCode)
                     {
-                        case 1003:
+                        case constLegalEntityIdentifier:
                             section1OutputArray[assginArrayIndex, 2] = var.PropPubStrValue;//1003
                             break;
-                        case 1004:
+                        case constCorporateIdentityNumber:
                             section1OutputArray[assginArrayIndex, 3] = var.PropPubStrValue;//1004
                             break;
-                        case 1009:
+                        case constSectorCodeMaster:
                             section1OutputArray[assginArrayIndex, 8] = var.PropPubStrValue;//1009
                             break;
-                        case 1010:
+                        case constBankingArrangementMaster:
                             section1OutputArray[assginArrayIndex, 9] = var.PropPubStrValue;//1010
                             break;
-                        case 1012:
+                        case constInternalRating:
                             section1OutputArray[assginArrayIndex, 11] = var.PropPubStrValue;//1012
                             break;
-                        case 1013:
+                        case constExternalRating:
                             section1OutputArray[assginArrayIndex, 12] = var.PropPubStrValue;//1013
                             break;
-                        case 1014:
+                        case constAssetClassificationRLCMaster:
                             section1OutputArray[assginArrayIndex, 13] = var.PropPubStrValue;//1014
                             break;
-                        case 1015:
+                        case constDateOfNPAClassifiaction:
                             section1OutputArray[assginArrayIndex, 14] = var.PropPubStrValue;//1015
                             break;
-                        case 1016:
+                        case constDateFromWhichRestructuringSchemeBecameEfectiveIfAnyOfTheFacilityIsRestructured:
                             section1OutputArray[assginArrayIndex, 15] = var.PropPubStrValue;//1016
                             break;
-                        case 1017:
+                        case constBorrowerClassificationMaster:
                             section1OutputArray[assginArrayIndex, 16] = var.PropPubStrValue;//1017
                             break;
-                        case 1018:
+                        case constDateOfClassificationAsWilfulDefault:
                             section1OutputArray[assginArrayIndex, 17] = var.PropPubStrValue;//1018
                             break;
-                        case 1019:
+                        case constWhetherClassifiedAsRFAOrFraud:
                             section1OutputArray[assginArrayIndex, 18] = var.PropPubStrValue;//1019
                             break;
-                        case 1020:
+                        case constDateOfClassificationAsRFAOrFraud:
                             section1OutputArray[assginArrayIndex, 19] = var.PropPubStrValue;//1020
                             break;
-                        case 1021:
+                        case constNPADueToForeignCountryRegulation:
                             section1OutputArray[assginArrayIndex, 20] = var.PropPubStrValue;//1021
                             break;
-                        case 1022:
+                        case constTypeOfSMAMaster:
                             section1OutputArray[assginArrayIndex, 21] = var.PropPubStrValue;//1022
                             break;
-                        case 1023:
+                        case constDateOfSMAClassifiaction:
                             section1OutputArray[assginArrayIndex, 22] = var.PropPubStrValue;//1023
                             break;
-                        case 1024:
+                        case constResolutionPlanStatusMaster:
                             section1OutputArray[assginArrayIndex, 23] = var.PropPubStrValue;//1024
                             break;
-                        case 1025:
+                        case constDateOfFilingWithNCLT:
                             section1OutputArray[assginArrayIndex, 24] = var.PropPubStrValue;//1025
                             break;
-                        case 1026:
+                        case constDateOfAdmissionInNCLT:
                             section1OutputArray[assginArrayIndex, 25] = var.PropPubStrValue;//1026
                             break;
-                        case 1027:
+                        case constLoanBuyoutOrTakeoverStatusMaster:
                             section1OutputArray[assginArrayIndex, 26] = var.PropPubStrValue;//1027
                             break;
-                        case 1028:
+                        case constDateOfBuyoutOrTakeover:
                             section1OutputArray[assginArrayIndex, 27] = var.PropPubStrValue;//1028
                             break;
-                        case 1029:
+                        case constWhetherHavingCCOrODFacility:
                             section1OutputArray[assginArrayIndex, 28] = var.PropPubStrValue;//1029
                             break;
-                        case 1030:
+                        case constAggregateWorkingCapitalLimitSanctionedForFundedExposure:
                             // Amount columns from here on go through ValueAfterDivision with
                             // divider. Only 1060, 1065 and 1072 in this range are handled
                             // differently.
                             section1OutputArray[assginArrayIndex, 29] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1030
                             break;
-                        case 1031:
+                        case constIntradayCreditLimitOfAggregateWorkingCapitalLimitSanctionedForFundedExposure:
                             section1OutputArray[assginArrayIndex, 30] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1031
                             break;
-                        case 1032:
+                        case constAggregateLimitSanctionedForFundedExposure:
                             section1OutputArray[assginArrayIndex, 31] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1032
                             break;
-                        case 1033:
+                        case constAmountOutstandingForFundedExposureForCashAndCreditOverdraft:
                             section1OutputArray[assginArrayIndex, 32] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1033
                             break;
-                        case 1034:
+                        case constAmountOutstandingForFundedExposureForWorkingCapitalDemandLoan:
                             section1OutputArray[assginArrayIndex, 33] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1034
                             break;
-                        case 1035:
+                        case constAmountOutstandingForFundedExposureForInlandBills:
                             section1OutputArray[assginArrayIndex, 34] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1035
                             break;
-                        case 1036:
+                        case constAmountOutstandingForFundedExposureForPackingCredit:
                             section1OutputArray[assginArrayIndex, 35] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1036
                             break;
-                        case 1037:
+                        case constAmountOutstandingForFundedExposureForExportBills:
                             section1OutputArray[assginArrayIndex, 36] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1037
                             break;
-                        case 1038:
+                        case constAmountOutstandingForFundedExposureForTermLoan:
                             section1OutputArray[assginArrayIndex, 37] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1038
                             break;
-                        case 1039:
+                        case constAmountOutstandingForFundedExposureForBillsDiscountedInRespectOfSalesOnDeferredPaymentBasis:
                             section1OutputArray[assginArrayIndex, 38] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1039
                             break;
-                        case 1040:
+                        case constAmountOutstandingForFundedExposureForOtherFundedExposures:
                             section1OutputArray[assginArrayIndex, 39] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1040
                             break;
-                        case 1041:
+                        case constAggregateAmountOutstandingForFundedExposure:
                             section1OutputArray[assginArrayIndex, 40] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1041
                             break;
-                        case 1042:
+                        case constAmountEligibleForNettingFromFundedExposure:
                             section1OutputArray[assginArrayIndex, 41] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1042
                             break;
-                        case 1043:
+                        case constFundedCreditExposure:
                             section1OutputArray[assginArrayIndex, 42] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1043
                             break;
-                        case 1044:
+                        case constAggregateAmountOutstandingForSecuredFundedExposure:
                             section1OutputArray[assginArrayIndex, 43] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1044
                             break;
-                        case 1045:
+                        case constAggregateLimitSanctionedForNonFundedExposure:
                             section1OutputArray[assginArrayIndex, 44] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1045
                             break;
-                        case 1046:
+                        case constAmountOutstandingForNonFundedExposureForLetterOfCredit:
                             section1OutputArray[assginArrayIndex, 45] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1046
                             break;
-                        case 1047:
+                        case constAmountOutstandingForNonFundedExposureForGuarantees:
                             section1OutputArray[assginArrayIndex, 46] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1047
                             break;
-                        case 1048:
+                        case constAmountOutstandingForNonFundedExposureForAcceptances:
                             section1OutputArray[assginArrayIndex, 47] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1048
                             break;
-                        case 1049:
+                        case constAmountOfForeignExchangeContracts:
                             section1OutputArray[assginArrayIndex, 48] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1049
                             break;
-                        case 1050:
+                        case constAmountOfInterestRateDerivativesIncludingForeignInterestRateDerivatives:
                             section1OutputArray[assginArrayIndex, 49] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1050
                             break;
-                        case 1051:
+                        case constAmountOutstandingForFundedExposureForOtherNonFundedExposures:
                             section1OutputArray[assginArrayIndex, 50] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1051
                             break;
-                        case 1052:
+                        case constAggregateAmountOutstandingForNonFundedExposure:
                             section1OutputArray[assginArrayIndex, 51] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1052
                             break;
-                        case 1053:
+                        case constAmountEligibleForNettingFromNonFundedExposure:
                             section1OutputArray[assginArrayIndex, 52] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1053
                             break;
-                        case 1054:
+                        case constNonFundedCreditExposure:
                             section1OutputArray[assginArrayIndex, 53] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1054
                             break;
-                        case 1055:
+                        case constAggregateLimitSanctioned:
                             section1OutputArray[assginArrayIndex, 54] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1055
                             break;
-                        case 1056:
+                        case constAggregateAmountOutstanding:
                             section1OutputArray[assginArrayIndex, 55] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1056
                             break;
-                        case 1057:
+                        case constTotalAmountOutstandingOfWhichAdditionalFinanceClassifiedAsStandard:
                             section1OutputArray[assginArrayIndex, 56] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1057
                             break;
-                        case 1058:
+                        case constAggregateCreditExposure:
                             section1OutputArray[assginArrayIndex, 57] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1058
                             break;
-                        case 1059:
+                        case constAggregateCreditExposurePostCRMAndPostCCF:
                             section1OutputArray[assginArrayIndex, 58] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1059
                             break;
-                        case 1060:
+                        case constAggregateCreditExposureAsPercentageOfCapitalFunds:
                             section1OutputArray[assginArrayIndex, 59] = (Convert.ToDouble(var.PropPubStrValue) * 100).ToString();//1060
                             break;
-                        case 1061:
+                        case constAggregateInvestmentExposure:
                             section1OutputArray[assginArrayIndex, 60] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1061
                             break;
-                        case 1062:
+                        case constAggregateExposure:
                             section1OutputArray[assginArrayIndex, 61] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1062
                             break;
-                        case 1063:
+                        case constOfTotalExposureForeignCurrencyExposure:
                             section1OutputArray[assginArrayIndex, 62] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1063
                             break;
-                        case 1064:
+                        case constAggregateExposurePostCRMAndPostCCF:
                             section1OutputArray[assginArrayIndex, 63] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1064
                             break;
-                        case 1065:
+                        case constAggregateExposureAsPercentageOfCapitalFunds:
                             // This is the same percentage scaling as 1060, applied to the column
                             // under "TE as % of Capital Funds". For example, 0.4 becomes "40".
                             section1OutputArray[assginArrayIndex, 64] = (Convert.ToDouble(var.PropPubStrValue) * 100).ToString();//1065
                             break;
-                        case 1066:
+                        case constExposureThroughOverseasBranchesOfIndianBanksOutOfTotalExposure:
                             section1OutputArray[assginArrayIndex, 65] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1066
                             break;
-                        case 1067:
+                        case constAmountOfAggregateProvisionsHeldForNPAs:
                             section1OutputArray[assginArrayIndex, 66] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1067
                             break;
-                        case 1068:
+                        case constDICGCAndOtherClaims:
                             section1OutputArray[assginArrayIndex, 67] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1068
                             break;
-                        case 1069:
+                        case constAmountOfUnsecuredAmountOutstandingOfTotalAmountOutstanding:
                             section1OutputArray[assginArrayIndex, 68] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1069
                             break;
-                        case 1070:
+                        case constBalanceInCurrentAccounts:
                             section1OutputArray[assginArrayIndex, 69] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1070
                             break;
-                        case 1071:
+                        case constAmountWrittenOffOutstandingInTheBooksOfTheBank:
                             section1OutputArray[assginArrayIndex, 70] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1071
                             break;
-                        case 1072:
+                        case constDateWhenPrudentiallyOrTechnicallyWrittenOff:
                             // 1072 sits under "Date When Prudentially / Technically Written Off".
                             // It is copied raw like the other date fields and is not divided.
                             section1OutputArray[assginArrayIndex, 71] = var.PropPubStrValue;//1072
                             break;
-                        case 1073:
+                        case constWriteOffThroughSettlement:
                             section1OutputArray[assginArrayIndex, 72] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1073
                             break;
-                        case 1074:
+                        case constOtherWriteOffs:
                             section1OutputArray[assginArrayIndex, 73] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1074
                             break;
-                        case 1075:
+                        case constAggregateWriteOffs:
                             section1OutputArray[assginArrayIndex, 74] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1075
                             break;
                     }
@@ -708,25 +708,25 @@ td:first-child {
                 {
                     switch (var.PropPubStrDimensionHashCode)
                     {
-                        case 1001:
+                        case constCustomerPermanentAccountNumberAxis:
                             section1OutputArray[assginArrayIndex, 0] = var.PropPubStrDomain;//1001
                             break;
-                        case 1002:
+                        case constCustomerNameAxis:
                             section1OutputArray[assginArrayIndex, 1] = var.PropPubStrDomain;//1002
                             break;
-                        case 1005:
+                        case constGroupBorrowerCode:
                             section1OutputArray[assginArrayIndex, 4] = var.PropPubStrDomain;//1005
                             break;
-                        case 1006:
+                        case constGroupAxis:
                             section1OutputArray[assginArrayIndex, 5] = var.PropPubStrDomain;//1006
                             break;
-                        case 1007:
+                        case constIndustryCodeAxis:
                             section1OutputArray[assginArrayIndex, 6] = var.PropPubStrDomain;//1007
                             break;
-                        case 1008:
+                        case constIndustryNameAxis:
                             section1OutputArray[assginArrayIndex, 7] = var.PropPubStrDomain;//1008
                             break;
-                        case 1011:
+                        case constLeadBankNameAxis:
                             section1OutputArray[assginArrayIndex, 10] = var.PropPubStrDomain;//1011
                             break;
                     }
@@ -739,208 +739,208 @@ td:first-child {
                     // code − 1001), so totals line up under the same headers.
                     switch (var.PropPubStrPrimaryElementHashCode)
                     {
-                        case 1003:
+                        case constLegalEntityIdentifier:
                             section1OutputArray[assginArrayIndex, 2] = var.PropPubStrValue;//1003
                             break;
-                        case 1004:
+                        case constCorporateIdentityNumber:
                             section1OutputArray[assginArrayIndex, 3] = var.PropPubStrValue;//1004
                             break;
-                        case 1009:
+                        case constSectorCodeMaster:
                             section1OutputArray[assginArrayIndex, 8] = var.PropPubStrValue;//1009
                             break;
-                        case 1010:
+                        case constBankingArrangementMaster:
                             section1OutputArray[assginArrayIndex, 9] = var.PropPubStrValue;//1010
                             break;
-                        case 1012:
+                        case constInternalRating:
                             section1OutputArray[assginArrayIndex, 11] = var.PropPubStrValue;//1012
                             break;
-                        case 1013:
+                        case constExternalRating:
                             section1OutputArray[assginArrayIndex, 12] = var.PropPubStrValue;//1013
                             break;
-                        case 1014:
+                        case constAssetClassificationRLCMaster:
                             section1OutputArray[assginArrayIndex, 13] = var.PropPubStrValue;//1014
                             break;
-                        case 1015:
+                        case constDateOfNPAClassifiaction:
                             section1OutputArray[assginArrayIndex, 14] = var.PropPubStrValue;//1015
                             break;
-                        case 1016:
+                        case constDateFromWhichRestructuringSchemeBecameEfectiveIfAnyOfTheFacilityIsRestructured:
                             section1OutputArray[assginArrayIndex, 15] = var.PropPubStrValue;//1016
                             break;
-                        case 1017:
+                        case constBorrowerClassificationMaster:
                             section1OutputArray[assginArrayIndex, 16] = var.PropPubStrValue;//1017
                             break;
-                        case 1018:
+                        case constDateOfClassificationAsWilfulDefault:
                             section1OutputArray[assginArrayIndex, 17] = var.PropPubStrValue;//1018
                             break;
-                        case 1019:
+                        case constWhetherClassifiedAsRFAOrFraud:
                             section1OutputArray[assginArrayIndex, 18] = var.PropPubStrValue;//1019
                             break;
-                        case 1020:
+                        case constDateOfClassificationAsRFAOrFraud:
                             section1OutputArray[assginArrayIndex, 19] = var.PropPubStrValue;//1020
                             break;
-                        case 1021:
+                        case constNPADueToForeignCountryRegulation:
                             section1OutputArray[assginArrayIndex, 20] = var.PropPubStrValue;//1021
                             break;
-                        case 1022:
+                        case constTypeOfSMAMaster:
                             section1OutputArray[assginArrayIndex, 21] = var.PropPubStrValue;//1022
                             break;
-                        case 1023:
+                        case constDateOfSMAClassifiaction:
                             section1OutputArray[assginArrayIndex, 22] = var.PropPubStrValue;//1023
                             break;
-                        case 1024:
+                        case constResolutionPlanStatusMaster:
                             section1OutputArray[assginArrayIndex, 23] = var.PropPubStrValue;//1024
                             break;
-                        case 1025:
+                        case constDateOfFilingWithNCLT:
                             section1OutputArray[assginArrayIndex, 24] = var.PropPubStrValue;//1025
                             break;
-                        case 1026:
+                        case constDateOfAdmissionInNCLT:
                             section1OutputArray[assginArrayIndex, 25] = var.PropPubStrValue;//1026
                             break;
-                        case 1027:
+                        case constLoanBuyoutOrTakeoverStatusMaster:
                             section1OutputArray[assginArrayIndex, 26] = var.PropPubStrValue;//1027
                             break;
-                        case 1028:
+                        case constDateOfBuyoutOrTakeover:
                             section1OutputArray[assginArrayIndex, 27] = var.PropPubStrValue;//1028
                             break;
-                        case 1029:
+                        case constWhetherHavingCCOrODFacility:
                             section1OutputArray[assginArrayIndex, 28] = var.PropPubStrValue;//1029
                             break;
-                        case 1030:
+                        case constAggregateWorkingCapitalLimitSanctionedForFundedExposure:
                             section1OutputArray[assginArrayIndex, 29] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1030
                             break;
-                        case 1031:
+                        case constIntradayCreditLimitOfAggregateWorkingCapitalLimitSanctionedForFundedExposure:
                             section1OutputArray[assginArrayIndex, 30] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1031
                             break;
-                        case 1032:
+                        case constAggregateLimitSanctionedForFundedExposure:
                             section1OutputArray[assginArrayIndex, 31] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1032
                             break;
-                        case 1033:
+                        case constAmountOutstandingForFundedExposureForCashAndCreditOverdraft:
                             section1OutputArray[assginArrayIndex, 32] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1033
                             break;
-                        case 1034:
+                        case constAmountOutstandingForFundedExposureForWorkingCapitalDemandLoan:
                             section1OutputArray[assginArrayIndex, 33] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1034
                             break;
-                        case 1035:
+                        case constAmountOutstandingForFundedExposureForInlandBills:
                             section1OutputArray[assginArrayIndex, 34] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1035
                             break;
-                        case 1036:
+                        case constAmountOutstandingForFundedExposureForPackingCredit:
                             section1OutputArray[assginArrayIndex, 35] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1036
                             break;
-                        case 1037:
+                        case constAmountOutstandingForFundedExposureForExportBills:
                             section1OutputArray[assginArrayIndex, 36] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1037
                             break;
-                        case 1038:
+                        case constAmountOutstandingForFundedExposureForTermLoan:
                             section1OutputArray[assginArrayIndex, 37] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1038
                             break;
-                        case 1039:
+                        case constAmountOutstandingForFundedExposureForBillsDiscountedInRespectOfSalesOnDeferredPaymentBasis:
                             section1OutputArray[assginArrayIndex, 38] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1039
                             break;
-                        case 1040:
+                        case constAmountOutstandingForFundedExposureForOtherFundedExposures:
                             section1OutputArray[assginArrayIndex, 39] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1040
                             break;
-                        case 1041:
+                        case constAggregateAmountOutstandingForFundedExposure:
                             section1OutputArray[assginArrayIndex, 40] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1041
                             break;
-                        case 1042:
+                        case constAmountEligibleForNettingFromFundedExposure:
                             section1OutputArray[assginArrayIndex, 41] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1042
                             break;
-                        case 1043:
+                        case constFundedCreditExposure:
                             section1OutputArray[assginArrayIndex, 42] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1043
                             break;
-                        case 1044:
+                        case constAggregateAmountOutstandingForSecuredFundedExposure:
                             section1OutputArray[assginArrayIndex, 43] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1044
                             break;
-                        case 1045:
+                        case constAggregateLimitSanctionedForNonFundedExposure:
                             section1OutputArray[assginArrayIndex, 44] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1045
                             break;
-                        case 1046:
+                        case constAmountOutstandingForNonFundedExposureForLetterOfCredit:
                             section1OutputArray[assginArrayIndex, 45] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1046
                             break;
-                        case 1047:
+                        case constAmountOutstandingForNonFundedExposureForGuarantees:
                             section1OutputArray[assginArrayIndex, 46] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1047
                             break;
-                        case 1048:
+                        case constAmountOutstandingForNonFundedExposureForAcceptances:
                             section1OutputArray[assginArrayIndex, 47] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1048
                             break;
-                        case 1049:
+                        case constAmountOfForeignExchangeContracts:
                             section1OutputArray[assginArrayIndex, 48] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1049
                             break;
-                        case 1050:
+                        case constAmountOfInterestRateDerivativesIncludingForeignInterestRateDerivatives:
                             section1OutputArray[assginArrayIndex, 49] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1050
                             break;
-                        case 1051:
+                        case constAmountOutstandingForFundedExposureForOtherNonFundedExposures:
                             section1OutputArray[assginArrayIndex, 50] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1051
                             break;
-                        case 1052:
+                        case constAggregateAmountOutstandingForNonFundedExposure:
                             section1OutputArray[assginArrayIndex, 51] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1052
                             break;
-                        case 1053:
+                        case constAmountEligibleForNettingFromNonFundedExposure:
                             section1OutputArray[assginArrayIndex, 52] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1053
                             break;
-                        case 1054:
+                        case constNonFundedCreditExposure:
                             section1OutputArray[assginArrayIndex, 53] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1054
                             break;
-                        case 1055:
+                        case constAggregateLimitSanctioned:
                             section1OutputArray[assginArrayIndex, 54] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1055
                             break;
-                        case 1056:
+                        case constAggregateAmountOutstanding:
                             section1OutputArray[assginArrayIndex, 55] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1056
                             break;
-                        case 1057:
+                        case constTotalAmountOutstandingOfWhichAdditionalFinanceClassifiedAsStandard:
                             section1OutputArray[assginArrayIndex, 56] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1057
                             break;
-                        case 1058:
+                        case constAggregateCreditExposure:
                             section1OutputArray[assginArrayIndex, 57] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1058
                             break;
-                        case 1059:
+                        case constAggregateCreditExposurePostCRMAndPostCCF:
                             section1OutputArray[assginArrayIndex, 58] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1059
                             break;
-                        case 1060:
+                        case constAggregateCreditExposureAsPercentageOfCapitalFunds:
                             section1OutputArray[assginArrayIndex, 59] = (Convert.ToDouble(var.PropPubStrValue) * 100).ToString();//1060
                             break;
-                        case 1061:
+                        case constAggregateInvestmentExposure:
                             section1OutputArray[assginArrayIndex, 60] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1061
                             break;
-                        case 1062:
+                        case constAggregateExposure:
                             section1OutputArray[assginArrayIndex, 61] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1062
                             break;
-                        case 1063:
+                        case constOfTotalExposureForeignCurrencyExposure:
                             section1OutputArray[assginArrayIndex, 62] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1063
                             break;
-                        case 1064:
+                        case constAggregateExposurePostCRMAndPostCCF:
                             section1OutputArray[assginArrayIndex, 63] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1064
                             break;
-                        case 1065:
+                        case constAggregateExposureAsPercentageOfCapitalFunds:
                             section1OutputArray[assginArrayIndex, 64] = (Convert.ToDouble(var.PropPubStrValue) * 100).ToString();//1065
                             break;
-                        case 1066:
+                        case constExposureThroughOverseasBranchesOfIndianBanksOutOfTotalExposure:
                             section1OutputArray[assginArrayIndex, 65] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1066
                             break;
-                        case 1067:
+                        case constAmountOfAggregateProvisionsHeldForNPAs:
                             section1OutputArray[assginArrayIndex, 66] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1067
                             break;
-                        case 1068:
+                        case constDICGCAndOtherClaims:
                             section1OutputArray[assginArrayIndex, 67] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1068
                             break;
-                        case 1069:
+                        case constAmountOfUnsecuredAmountOutstandingOfTotalAmountOutstanding:
                             section1OutputArray[assginArrayIndex, 68] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1069
                             break;
-                        case 1070:
+                        case constBalanceInCurrentAccounts:
                             section1OutputArray[assginArrayIndex, 69] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1070
                             break;
-                        case 1071:
+                        case constAmountWrittenOffOutstandingInTheBooksOfTheBank:
                             section1OutputArray[assginArrayIndex, 70] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1071
                             break;
-                        case 1072:
+                        case constDateWhenPrudentiallyOrTechnicallyWrittenOff:
                             section1OutputArray[assginArrayIndex, 71] = var.PropPubStrValue;//1072
                             break;
-                        case 1073:
+                        case constWriteOffThroughSettlement:
                             section1OutputArray[assginArrayIndex, 72] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1073
                             break;
-                        case 1074:
+                        case constOtherWriteOffs:
                             section1OutputArray[assginArrayIndex, 73] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1074
                             break;
-                        case 1075:
+                        case constAggregateWriteOffs:
                             section1OutputArray[assginArrayIndex, 74] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1075
                             break;
                     }
@@ -1023,22 +1023,22 @@ td:first-child {
                     // example, 1005 goes to column 2 here, but to 4 in Section 1.
                     switch (var.PropPubStrDimensionHashCode)
                     {
-                        case 1001:
+                        case constCustomerPermanentAccountNumberAxis:
                             section1OutputArray[assginArrayIndex, 0] = var.PropPubStrDomain;
                             break;
-                        case 1002:
+                        case constCustomerNameAxis:
                             section1OutputArray[assginArrayIndex, 1] = var.PropPubStrDomain;
                             break;
-                        case 1005:
+                        case constGroupBorrowerCode:
                             section1OutputArray[assginArrayIndex, 2] = var.PropPubStrDomain;
                             break;
-                        case 1006:
+                        case constGroupAxis:
                             section1OutputArray[assginArrayIndex, 3] = var.PropPubStrDomain;
                             break;
-                        case 1007:
+                        case constIndustryCodeAxis:
                             section1OutputArray[assginArrayIndex, 4] = var.PropPubStrDomain;
                             break;
-                        case 1008:
+                        case constIndustryNameAxis:
                             section1OutputArray[assginArrayIndex, 5] = var.PropPubStrDomain;
                             break;
 
@@ -1053,31 +1053,31 @@ td:first-child {
                     // date in column 11.
                     switch (var.PropPubStrPrimaryElementHashCode)
                     {
-                        case 1017:
+                        case constBorrowerClassificationMaster:
                             section1OutputArray[assginArrayIndex, 6] = var.PropPubStrValue;
                             break;
-                        case 1018:
+                        case constDateOfClassificationAsWilfulDefault:
                             section1OutputArray[assginArrayIndex, 7] = var.PropPubStrValue;
                             break;
-                        case 1019:
+                        case constWhetherClassifiedAsRFAOrFraud:
                             section1OutputArray[assginArrayIndex, 8] = var.PropPubStrValue;
                             break;
-                        case 1020:
+                        case constDateOfClassificationAsRFAOrFraud:
                             section1OutputArray[assginArrayIndex, 9] = var.PropPubStrValue;
                             break;
-                        case 1071:
+                        case constAmountWrittenOffOutstandingInTheBooksOfTheBank:
                             section1OutputArray[assginArrayIndex, 10] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();
                             break;
-                        case 1072:
+                        case constDateWhenPrudentiallyOrTechnicallyWrittenOff:
                             section1OutputArray[assginArrayIndex, 11] = var.PropPubStrValue;
                             break;
-                        case 1073:
+                        case constWriteOffThroughSettlement:
                             section1OutputArray[assginArrayIndex, 12] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();
                             break;
-                        case 1074:
+                        case constOtherWriteOffs:
                             section1OutputArray[assginArrayIndex, 13] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();
                             break;
-                        case 1075:
+                        case constAggregateWriteOffs:
                             section1OutputArray[assginArrayIndex, 14] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();
                             break;
 
@@ -1131,22 +1131,22 @@ td:first-child {
                 {
                     switch (var.PropPubStrDimensionHashCode)
                     {
-                        case 1001:
+                        case constCustomerPermanentAccountNumberAxis:
                             section1OutputArray[assginArrayIndex, 0] = var.PropPubStrDomain;
                             break;
-                        case 1002:
+                        case constCustomerNameAxis:
                             section1OutputArray[assginArrayIndex, 1] = var.PropPubStrDomain;
                             break;
-                        case 1005:
+                        case constGroupBorrowerCode:
                             section1OutputArray[assginArrayIndex, 2] = var.PropPubStrDomain;
                             break;
-                        case 1006:
+                        case constGroupAxis:
                             section1OutputArray[assginArrayIndex, 3] = var.PropPubStrDomain;
                             break;
-                        case 1007:
+                        case constIndustryCodeAxis:
                             section1OutputArray[assginArrayIndex, 4] = var.PropPubStrDomain;
                             break;
-                        case 1008:
+                        case constIndustryNameAxis:
                             section1OutputArray[assginArrayIndex, 5] = var.PropPubStrDomain;
                             break;
 
@@ -1158,31 +1158,31 @@ td:first-child {
                 {
                     switch (var.PropPubStrPrimaryElementHashCode)
                     {
-                        case 1017:
+                        case constBorrowerClassificationMaster:
                             section1OutputArray[assginArrayIndex, 6] = var.PropPubStrValue;
                             break;
-                        case 1018:
+                        case constDateOfClassificationAsWilfulDefault:
                             section1OutputArray[assginArrayIndex, 7] = var.PropPubStrValue;
                             break;
-                        case 1019:
+                        case constWhetherClassifiedAsRFAOrFraud:
                             section1OutputArray[assginArrayIndex, 8] = var.PropPubStrValue;
                             break;
-                        case 1020:
+                        case constDateOfClassificationAsRFAOrFraud:
                             section1OutputArray[assginArrayIndex, 9] = var.PropPubStrValue;
                             break;
-                        case 1071:
+                        case constAmountWrittenOffOutstandingInTheBooksOfTheBank:
                             section1OutputArray[assginArrayIndex, 10] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();
                             break;
-                        case 1072:
+                        case constDateWhenPrudentiallyOrTechnicallyWrittenOff:
                             section1OutputArray[assginArrayIndex, 11] = var.PropPubStrValue;
                             break;
-                        case 1073:
+                        case constWriteOffThroughSettlement:
                             section1OutputArray[assginArrayIndex, 12] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();
                             break;
-                        case 1074:
+                        case constOtherWriteOffs:
                             section1OutputArray[assginArrayIndex, 13] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();
                             break;
-                        case 1075:
+                        case constAggregateWriteOffs:
                             section1OutputArray[assginArrayIndex, 14] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();
                             break;
                     }
@@ -1258,10 +1258,10 @@ td:first-child {
                 {
                     switch (var.PropPubStrDimensionHashCode)
                     {
-                        case 1001:
+                        case constCustomerPermanentAccountNumberAxis:
                             output[rowCount1, 0] = var.PropPubStrDomain;//1001
                             break;
-                        case 1002:
+                        case constCustomerNameAxis:
                             output[rowCount1, 1] = var.PropPubStrDomain;//1002
                             break;
                     }
@@ -1273,21 +1273,21 @@ td:first-child {
                     {
                         // Credit, debit and balance amounts go through ValueAfterDivision. The two
                         // yes/no columns, 1029 and 110, are copied raw.
-                        case 83:
+                        case constTotalCreditSummationDuringTheReportingPeriod:
                             output[rowCount1, 2] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//0083
                             break;
-                        case 84:
+                        case constTotalDebitSummationDuringTheReportingPeriod:
                             output[rowCount1, 3] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//0084
                             break;
                         // 1070 is the same element Section 1 shows under "Balance in Current
                         // Account".
-                        case 1070:
+                        case constBalanceInCurrentAccounts:
                             output[rowCount1, 4] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//1070
                             break;
-                        case 1029:
+                        case constWhetherHavingCCOrODFacility:
                             output[rowCount1, 5] = var.PropPubStrValue;//1029
                             break;
-                        case 110:
+                        case constOnlyCurrentAccount:
                             output[rowCount1, 6] = var.PropPubStrValue;//0110
                             break;
                     }
@@ -1339,10 +1339,10 @@ td:first-child {
                 {
                     switch (var.PropPubStrDimensionHashCode)
                     {
-                        case 1001:
+                        case constCustomerPermanentAccountNumberAxis:
                             output[rowCount1, 0] = var.PropPubStrDomain;//1001
                             break;
-                        case 1002:
+                        case constCustomerNameAxis:
                             output[rowCount1, 1] = var.PropPubStrDomain;//1002
                             break;
                     }
@@ -1352,19 +1352,19 @@ td:first-child {
                 {
                     switch (var.PropPubStrPrimaryElementHashCode)
                     {
-                        case 83:
+                        case constTotalCreditSummationDuringTheReportingPeriod:
                             output[rowCount1, 2] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//0083
                             break;
-                        case 84:
+                        case constTotalDebitSummationDuringTheReportingPeriod:
                             output[rowCount1, 3] = ValueAfterDivision(var.PropPubStrValue, divider).ToString();//0084
                             break;
-                        case 1070:
+                        case constBalanceInCurrentAccounts:
                             output[rowCount1, 4] = ValueAfterDivision(var.PropPubStrValue, divider).ToString(); //1070
                             break;
-                        case 1029:
+                        case constWhetherHavingCCOrODFacility:
                             output[rowCount1, 5] = var.PropPubStrValue;//1029
                             break;
-                        case 110:
+                        case constOnlyCurrentAccount:
                             output[rowCount1, 6] = var.PropPubStrValue;//0110
                             break;
                     }
@@ -1445,15 +1445,15 @@ td:first-child {
                 {
                     switch (var.PropPubStrDimensionHashCode)
                     {
-                        case 1001:
+                        case constCustomerPermanentAccountNumberAxis:
                             output1[rowCount21, 0] = var.PropPubStrDomain;//1001
                             break;
-                        case 1002:
+                        case constCustomerNameAxis:
                             output1[rowCount21, 1] = var.PropPubStrDomain;//1002
                             break;
                         // Typed member 95 fills the directors column. Here it comes from the
                         // context, not from a fact.
-                        case 95:
+                        case constNameOfDirectorAxis:
                             output1[rowCount21, 5] = var.PropPubStrDomain;
                             break;
                     }
@@ -1465,21 +1465,21 @@ td:first-child {
                     {
                         // 1062 and 1056 are the Total Exposure and Total Amount Outstanding codes
                         // from Section 1, scaled the same way.
-                        case 1062:
+                        case constAggregateExposure:
                             output1[rowCount21, 2] = ValueAfterDivision(var.PropPubStrValue, divider).ToString(); //1062
                             break;
-                        case 1056:
+                        case constAggregateAmountOutstanding:
                             output1[rowCount21, 3] = ValueAfterDivision(var.PropPubStrValue, divider).ToString(); //1056
                             break;
                         // The reason, director identification number and status are copied as
                         // reported, without scaling.
-                        case 85:
+                        case constReasonsForCategorisingAsNonCooperativeBorrower:
                             output1[rowCount21, 4] = var.PropPubStrValue;
                             break;
-                        case 86:
+                        case constDirectorIdentificationNumber:
                             output1[rowCount21, 6] = var.PropPubStrValue;//0086
                             break;
-                        case 87:
+                        case constStatusOfDirectorMaster:
                             output1[rowCount21, 7] = var.PropPubStrValue;//0087
                             break;
                     }

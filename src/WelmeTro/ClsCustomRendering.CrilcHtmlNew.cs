@@ -531,83 +531,83 @@ namespace WelmeTro
                   // 1008, 1011) are filled only from typed dimensions.
                   switch (clsContextRef.PropPubStrPrimaryElementHashCode)
                   {
-                     case 1003: tdstring[clsContextRef.PropPubStrPrimaryElementHashCode - 1001] = "<td>" + WebUtility.HtmlEncode(clsContextRef.PropPubStrValue) + "</td>";
+                     case constLegalEntityIdentifier: tdstring[clsContextRef.PropPubStrPrimaryElementHashCode - 1001] = "<td>" + WebUtility.HtmlEncode(clsContextRef.PropPubStrValue) + "</td>";
                         break;
 
                      // Text, code and date columns are copied as encoded text.
-                     case 1004:
-                     case 1009:
-                     case 1010:
-                     case 1012:
-                     case 1013:
-                     case 1014:
-                     case 1015:
-                     case 1016:
-                     case 1017:
-                     case 1018:
-                     case 1019:
-                     case 1020:
-                     case 1021:
-                     case 1022:
-                     case 1023:
-                     case 1024:
-                     case 1025:
-                     case 1026:
-                     case 1027:
-                     case 1028:
-                     case 1029:
-                     case 1072:
+                     case constCorporateIdentityNumber:
+                     case constSectorCodeMaster:
+                     case constBankingArrangementMaster:
+                     case constInternalRating:
+                     case constExternalRating:
+                     case constAssetClassificationRLCMaster:
+                     case constDateOfNPAClassifiaction:
+                     case constDateFromWhichRestructuringSchemeBecameEfectiveIfAnyOfTheFacilityIsRestructured:
+                     case constBorrowerClassificationMaster:
+                     case constDateOfClassificationAsWilfulDefault:
+                     case constWhetherClassifiedAsRFAOrFraud:
+                     case constDateOfClassificationAsRFAOrFraud:
+                     case constNPADueToForeignCountryRegulation:
+                     case constTypeOfSMAMaster:
+                     case constDateOfSMAClassifiaction:
+                     case constResolutionPlanStatusMaster:
+                     case constDateOfFilingWithNCLT:
+                     case constDateOfAdmissionInNCLT:
+                     case constLoanBuyoutOrTakeoverStatusMaster:
+                     case constDateOfBuyoutOrTakeover:
+                     case constWhetherHavingCCOrODFacility:
+                     case constDateWhenPrudentiallyOrTechnicallyWrittenOff:
                         tdstring[clsContextRef.PropPubStrPrimaryElementHashCode - 1001] = "<td>" + WebUtility.HtmlEncode(clsContextRef.PropPubStrValue) + "</td>";
                         break;
 
                      // Amount columns are scaled by divider through ValueAfterDivision.
-                     case 1030:
-                     case 1031:
-                     case 1032:
-                     case 1033:
-                     case 1034:
-                     case 1035:
-                     case 1036:
-                     case 1037:
-                     case 1038:
-                     case 1039:
-                     case 1040:
-                     case 1041:
-                     case 1042:
-                     case 1043:
-                     case 1044:
-                     case 1045:
-                     case 1046:
-                     case 1047:
-                     case 1048:
-                     case 1049:
-                     case 1050:
-                     case 1051:
-                     case 1052:
-                     case 1053:
-                     case 1054:
-                     case 1055:
-                     case 1056:
-                     case 1057:
-                     case 1058:
-                     case 1059:
-                     case 1061:
-                     case 1062:
-                     case 1063:
-                     case 1064:
-                     case 1066:
-                     case 1067:
-                     case 1068:
-                     case 1069:
-                     case 1070:
-                     case 1071:
-                     case 1073:
-                     case 1074: 
-                     case 1075:
+                     case constAggregateWorkingCapitalLimitSanctionedForFundedExposure:
+                     case constIntradayCreditLimitOfAggregateWorkingCapitalLimitSanctionedForFundedExposure:
+                     case constAggregateLimitSanctionedForFundedExposure:
+                     case constAmountOutstandingForFundedExposureForCashAndCreditOverdraft:
+                     case constAmountOutstandingForFundedExposureForWorkingCapitalDemandLoan:
+                     case constAmountOutstandingForFundedExposureForInlandBills:
+                     case constAmountOutstandingForFundedExposureForPackingCredit:
+                     case constAmountOutstandingForFundedExposureForExportBills:
+                     case constAmountOutstandingForFundedExposureForTermLoan:
+                     case constAmountOutstandingForFundedExposureForBillsDiscountedInRespectOfSalesOnDeferredPaymentBasis:
+                     case constAmountOutstandingForFundedExposureForOtherFundedExposures:
+                     case constAggregateAmountOutstandingForFundedExposure:
+                     case constAmountEligibleForNettingFromFundedExposure:
+                     case constFundedCreditExposure:
+                     case constAggregateAmountOutstandingForSecuredFundedExposure:
+                     case constAggregateLimitSanctionedForNonFundedExposure:
+                     case constAmountOutstandingForNonFundedExposureForLetterOfCredit:
+                     case constAmountOutstandingForNonFundedExposureForGuarantees:
+                     case constAmountOutstandingForNonFundedExposureForAcceptances:
+                     case constAmountOfForeignExchangeContracts:
+                     case constAmountOfInterestRateDerivativesIncludingForeignInterestRateDerivatives:
+                     case constAmountOutstandingForFundedExposureForOtherNonFundedExposures:
+                     case constAggregateAmountOutstandingForNonFundedExposure:
+                     case constAmountEligibleForNettingFromNonFundedExposure:
+                     case constNonFundedCreditExposure:
+                     case constAggregateLimitSanctioned:
+                     case constAggregateAmountOutstanding:
+                     case constTotalAmountOutstandingOfWhichAdditionalFinanceClassifiedAsStandard:
+                     case constAggregateCreditExposure:
+                     case constAggregateCreditExposurePostCRMAndPostCCF:
+                     case constAggregateInvestmentExposure:
+                     case constAggregateExposure:
+                     case constOfTotalExposureForeignCurrencyExposure:
+                     case constAggregateExposurePostCRMAndPostCCF:
+                     case constExposureThroughOverseasBranchesOfIndianBanksOutOfTotalExposure:
+                     case constAmountOfAggregateProvisionsHeldForNPAs:
+                     case constDICGCAndOtherClaims:
+                     case constAmountOfUnsecuredAmountOutstandingOfTotalAmountOutstanding:
+                     case constBalanceInCurrentAccounts:
+                     case constAmountWrittenOffOutstandingInTheBooksOfTheBank:
+                     case constWriteOffThroughSettlement:
+                     case constOtherWriteOffs: 
+                     case constAggregateWriteOffs:
                         tdstring[clsContextRef.PropPubStrPrimaryElementHashCode - 1001] = "<td>" + WebUtility.HtmlEncode(Convert.ToString(ValueAfterDivision(clsContextRef.PropPubStrValue, divider))) + "</td>";
                         break;
-                     case 1060:
-                     case 1065:
+                     case constAggregateCreditExposureAsPercentageOfCapitalFunds:
+                     case constAggregateExposureAsPercentageOfCapitalFunds:
                         tdstring[clsContextRef.PropPubStrPrimaryElementHashCode - 1001] = "<td>" + (Convert.ToDouble(clsContextRef.PropPubStrValue) * 100).ToString() + "</td>";
                         break;
 

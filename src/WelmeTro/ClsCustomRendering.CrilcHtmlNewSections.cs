@@ -70,14 +70,14 @@ namespace WelmeTro
                     {
                         switch (dimension.PropPubStrDimensionHashCode)
                         {
-                            case 1001:
-                            case 1002:
+                            case constCustomerPermanentAccountNumberAxis:
+                            case constCustomerNameAxis:
                                 newData[dimension.PropPubStrDimensionHashCode - 1001] = "<td>" + WebUtility.HtmlEncode(dimension.PropPubStrDomain) + "</td>";
                                 break;
-                            case 1005:
-                            case 1006:
-                            case 1007:
-                            case 1008:
+                            case constGroupBorrowerCode:
+                            case constGroupAxis:
+                            case constIndustryCodeAxis:
+                            case constIndustryNameAxis:
                                 // Codes 1005 to 1008 are shifted down by two, into cells 2 to 5
                                 // (Group Code to Industry Name). For example, 1005 goes to cell 2.
                                 newData[dimension.PropPubStrDimensionHashCode - 1003] = "<td>" + WebUtility.HtmlEncode(dimension.PropPubStrDomain) + "</td>";
@@ -107,24 +107,24 @@ namespace WelmeTro
                     {
                         switch (contextRef.PropPubStrPrimaryElementHashCode)
                         {
-                            case 1017:
-                            case 1018:
-                            case 1019:
-                            case 1020:
+                            case constBorrowerClassificationMaster:
+                            case constDateOfClassificationAsWilfulDefault:
+                            case constWhetherClassifiedAsRFAOrFraud:
+                            case constDateOfClassificationAsRFAOrFraud:
                                 // Codes 1017 to 1020 fill cells 6 to 9, the wilful default and
                                 // fraud flags and dates. For example, 1019 goes to cell 8. These
                                 // are shown as encoded text and are not scaled.
                                 newData[contextRef.PropPubStrPrimaryElementHashCode - 1011] = "<td>" + WebUtility.HtmlEncode(contextRef.PropPubStrValue) + "</td>";
                                 break;
-                            case 1072:
+                            case constDateWhenPrudentiallyOrTechnicallyWrittenOff:
                                 // The written-off date (cell 11) sits between the amount columns,
                                 // so it is encoded as text rather than scaled.
                                 newData[11] = "<td>" + WebUtility.HtmlEncode(contextRef.PropPubStrValue) + "</td>";
                                 break;
-                            case 1071:
-                            case 1073:
-                            case 1074:
-                            case 1075:
+                            case constAmountWrittenOffOutstandingInTheBooksOfTheBank:
+                            case constWriteOffThroughSettlement:
+                            case constOtherWriteOffs:
+                            case constAggregateWriteOffs:
                                 // Amounts go through ValueAfterDivision with divider. 1071 goes to
                                 // cell 10, and 1073 to 1075 go to cells 12 to 14, for example 1074
                                 // goes to cell 13.
@@ -208,19 +208,19 @@ namespace WelmeTro
                         // yes/no text and are only HTML-encoded.
                         switch (contextRef.PropPubStrPrimaryElementHashCode)
                         {
-                            case 83:
+                            case constTotalCreditSummationDuringTheReportingPeriod:
                                 newData[2] = "<td>" + ValueAfterDivision(contextRef.PropPubStrValue, divider).ToString() + "</td>";
                                 break;
-                            case 84:
+                            case constTotalDebitSummationDuringTheReportingPeriod:
                                 newData[3] = "<td>" + ValueAfterDivision(contextRef.PropPubStrValue, divider).ToString() + "</td>";
                                 break;
-                            case 1070: //BalanceInCurrentAccountMayBeContent
+                            case constBalanceInCurrentAccounts: //BalanceInCurrentAccountMayBeContent
                                 newData[4] = "<td>" + ValueAfterDivision(contextRef.PropPubStrValue, divider).ToString() + "</td>";
                                 break;
-                            case 1029: //YesOrNoMemberMayBeContent2
+                            case constWhetherHavingCCOrODFacility: //YesOrNoMemberMayBeContent2
                                 newData[5] = "<td>" + WebUtility.HtmlEncode(contextRef.PropPubStrValue) + "</td>";
                                 break;
-                            case 110: //WhetherMaintainingOnlyCurrentAccountMayBeContent
+                            case constOnlyCurrentAccount: //WhetherMaintainingOnlyCurrentAccountMayBeContent
                                 newData[6] = "<td>" + WebUtility.HtmlEncode(contextRef.PropPubStrValue) + "</td>";
                                 break;
 
@@ -278,13 +278,13 @@ namespace WelmeTro
                 {
                     switch (dimension.PropPubStrDimensionHashCode)
                     {
-                        case 1001:
+                        case constCustomerPermanentAccountNumberAxis:
                             newData[0] = "<td>" + WebUtility.HtmlEncode(dimension.PropPubStrDomain) + "</td>";
                             break;
-                        case 1002:
+                        case constCustomerNameAxis:
                             newData[1] = "<td>" + WebUtility.HtmlEncode(dimension.PropPubStrDomain) + "</td>";
                             break;
-                        case 95:
+                        case constNameOfDirectorAxis:
                             newData[5] = "<td>" + WebUtility.HtmlEncode(dimension.PropPubStrDomain) + "</td>";
                             break;
                         default:
@@ -300,19 +300,19 @@ namespace WelmeTro
                         {
                             // Codes 1062 and 1056 are amounts scaled by divider. Codes 85 to 87
                             // are text and are HTML-encoded.
-                            case 1062:
+                            case constAggregateExposure:
                                 newData[2] = "<td>" + ValueAfterDivision(contextRef.PropPubStrValue, divider).ToString() + "</td>";
                                 break;
-                            case 1056:
+                            case constAggregateAmountOutstanding:
                                 newData[3] = "<td>" + ValueAfterDivision(contextRef.PropPubStrValue, divider).ToString() + "</td>";
                                 break;
-                            case 85:
+                            case constReasonsForCategorisingAsNonCooperativeBorrower:
                                 newData[4] = "<td>" + WebUtility.HtmlEncode(contextRef.PropPubStrValue) + "</td>";
                                 break;
-                            case 86:
+                            case constDirectorIdentificationNumber:
                                 newData[6] = "<td>" + WebUtility.HtmlEncode(contextRef.PropPubStrValue) + "</td>";
                                 break;
-                            case 87:
+                            case constStatusOfDirectorMaster:
                                 newData[7] = "<td>" + WebUtility.HtmlEncode(contextRef.PropPubStrValue) + "</td>";
                                 break;
                         }
