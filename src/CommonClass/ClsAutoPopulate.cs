@@ -27,12 +27,12 @@ namespace CommonClass
 
                 // Every Row in staging needs a PreLnkBaseId attribute, otherwise .Value throws.
                 // Only rows with PreLnkBaseId "3" are updated.
-                var items = from el in stage.Descendants("Row") where (string)el.Attribute("PreLnkBaseId").Value == plId select (XElement)el;
+                var items = from el in stage.Descendants("Row") where el.Attribute("PreLnkBaseId").Value == plId select el;
 
                 foreach (XElement el in items)
                 {
                     string commodity = el.Attribute("COMMODITY").Value;
-                    var comm = from el1 in commodityMaster.Descendants("data") where (string)el1.Attribute("value").Value == commodity select (XElement)el1;
+                    var comm = from el1 in commodityMaster.Descendants("data") where el1.Attribute("value").Value == commodity select el1;
                     // The first matching master entry wins. Rows with no match keep their existing
                     // unit values.
                     if (comm.Count() > 0)
@@ -66,7 +66,7 @@ namespace CommonClass
             var mItems = from s in panmaster.Elements("Row") orderby (string)s.Attribute("PanNo") select s;
             // Each config row for this return names Field (the attribute to overwrite), PLID (the
             // staging row group) and MField (the key attribute in staging).
-            var items = from r in config.Descendants("Row") where r.Attribute("FormId").Value == returnID select (XElement)r;
+            var items = from r in config.Descendants("Row") where r.Attribute("FormId").Value == returnID select r;
 
             //array for borrower name
             string[,] bNameArray = new string[mItems.Count(), 2];
@@ -93,7 +93,7 @@ namespace CommonClass
                 // at the last match (tempi) instead of restarting. For master keys A, B, C and
                 // staged keys B, B, C: B is found at 1, the second B is checked from 1, and C is
                 // found at 2.
-                var temp = from r in stage.Descendants("Row") where (string)r.Attribute("PreLnkBaseId").Value == plId orderby (string)r.Attribute(Mfield) select (XElement)r;
+                var temp = from r in stage.Descendants("Row") where r.Attribute("PreLnkBaseId").Value == plId orderby (string)r.Attribute(Mfield) select r;
                 int tempi = 0;
                 foreach (XElement tempe in temp)
                 {
@@ -133,7 +133,7 @@ namespace CommonClass
 
             //order group name master by Code
             var mItems = from s in groupmaster.Elements("Row") orderby (string)s.Attribute("Code") select s;
-            var items = from r in config.Descendants("Row") where r.Attribute("FormId").Value == returnID select (XElement)r;
+            var items = from r in config.Descendants("Row") where r.Attribute("FormId").Value == returnID select r;
 
             //array for group name
             string[,] bNameArray = new string[mItems.Count(), 2];
@@ -160,7 +160,7 @@ namespace CommonClass
                 // saves the staging file unchanged.
                 if (returnID == "1009" || returnID == "2009")
                 {
-                    var temp = from r in stage.Descendants("Row") where (string)r.Attribute("PreLnkBaseId").Value == plId orderby (string)r.Attribute(Mfield) select (XElement)r;
+                    var temp = from r in stage.Descendants("Row") where r.Attribute("PreLnkBaseId").Value == plId orderby (string)r.Attribute(Mfield) select r;
                     int tempi = 0;
                     foreach (XElement tempe in temp)
                     {
@@ -187,7 +187,7 @@ namespace CommonClass
                     // Here staging is sorted on BorrowerGroupCode while the key read is MField.
                     // The resumed scan stays correct only when the two attributes order the rows
                     // the same way.
-                    var temp = from r in stage.Descendants("Row") where (string)r.Attribute("PreLnkBaseId").Value == plId orderby (string)r.Attribute("BorrowerGroupCode") select (XElement)r;
+                    var temp = from r in stage.Descendants("Row") where r.Attribute("PreLnkBaseId").Value == plId orderby (string)r.Attribute("BorrowerGroupCode") select r;
                     int tempi = 0;
                     foreach (XElement tempe in temp)
                     {
@@ -228,7 +228,7 @@ namespace CommonClass
 
             //order industry name master by Industry Code
             var mItems = from s in Industrymaster.Elements("Row") orderby (string)s.Attribute("IndustryCode") select s;
-            var items = from r in config.Descendants("Row") where r.Attribute("FormId").Value == returnID select (XElement)r;
+            var items = from r in config.Descendants("Row") where r.Attribute("FormId").Value == returnID select r;
 
             //array for industry name
             string[,] bNameArray = new string[mItems.Count(), 2];
@@ -251,7 +251,7 @@ namespace CommonClass
                 string field = el.Attribute("Field").Value;
                 string plId = el.Attribute("PLID").Value;
                 string Mfield = el.Attribute("MField").Value;
-                var temp = from r in stage.Descendants("Row") where (string)r.Attribute("PreLnkBaseId").Value == plId orderby (string)r.Attribute(Mfield) select (XElement)r;
+                var temp = from r in stage.Descendants("Row") where r.Attribute("PreLnkBaseId").Value == plId orderby (string)r.Attribute(Mfield) select r;
                 int tempi = 0;
                 foreach (XElement tempe in temp)
                 {
