@@ -25,14 +25,12 @@ namespace CommonClass
 
         private DatabaseType FunPriStaGetDatabaseType()
         {
-            DatabaseType _CurrentDataBaseType = (DatabaseType)Enum.Parse(typeof(DatabaseType), ConfigurationManager.AppSettings["DatabaseType"]);
-            return _CurrentDataBaseType;
+            return (DatabaseType)Enum.Parse(typeof(DatabaseType), ConfigurationManager.AppSettings["DatabaseType"]);
         }
 
         private DatabaseType FunPriStaGetDbType()
         {
-            DatabaseType _CurrentDataBaseType = (DatabaseType)Enum.Parse(typeof(DatabaseType), ConfigurationManager.AppSettings["DbType"]);
-            return _CurrentDataBaseType;
+            return (DatabaseType)Enum.Parse(typeof(DatabaseType), ConfigurationManager.AppSettings["DbType"]);
         }
 
         public string GetConnString()
@@ -49,9 +47,9 @@ namespace CommonClass
 
                     XDocument xml = XDocument.Load(FilePath);
 
-                    XElement ProViders = xml.Descendants("Row").Where(e => e.Attribute("ProviderId").Value == ConnectionPoolID && e.Attribute("IsActive").Value == "true").FirstOrDefault();
+                    XElement Provider = xml.Descendants("Row").Where(e => e.Attribute("ProviderId").Value == ConnectionPoolID && e.Attribute("IsActive").Value == "true").FirstOrDefault();
 
-                    Connstr = EncryptDecrypt.Decrypt(ProViders.Element("ConnectionString").Value, "YOUR_CONNECTION_STRING_KEY");
+                    Connstr = EncryptDecrypt.Decrypt(Provider.Element("ConnectionString").Value, "YOUR_CONNECTION_STRING_KEY");
                 }
                 return Connstr;
             }
@@ -64,8 +62,7 @@ namespace CommonClass
 
         private string FunPriStaGetConnectionString()
         {
-            string _CurrentConnectionString = GetConnString();
-            return _CurrentConnectionString;
+            return GetConnString();
         }
 
         private string[] FunPriStaGetProviderDetails(int ProviderId)
@@ -74,11 +71,11 @@ namespace CommonClass
             {
                 var rootPath = ConfigurationManager.AppSettings["RepositoryPath"] + ConfigurationManager.AppSettings["XmlDataBasePath"] + "XML_Providers.xml";
                 XDocument xml_Providers = XDocument.Load(rootPath);
-                XElement ProViders = xml_Providers.Descendants("Row").Where(xml2 => xml2.Attribute("ProviderId").Value == ProviderId.ToString()).FirstOrDefault();
+                XElement Provider = xml_Providers.Descendants("Row").Where(xml2 => xml2.Attribute("ProviderId").Value == ProviderId.ToString()).FirstOrDefault();
                 string[] arrStrConnSetup = new string[3];
-                arrStrConnSetup[0] = EncryptDecrypt.Decrypt(ProViders.Element("ConnectionString").Value, "YOUR_CONNECTION_STRING_KEY");
-                arrStrConnSetup[1] = ProViders.Attribute("ProviderType").Value;
-                arrStrConnSetup[2] = ProViders.Attribute("IsActive").Value;
+                arrStrConnSetup[0] = EncryptDecrypt.Decrypt(Provider.Element("ConnectionString").Value, "YOUR_CONNECTION_STRING_KEY");
+                arrStrConnSetup[1] = Provider.Attribute("ProviderType").Value;
+                arrStrConnSetup[2] = Provider.Attribute("IsActive").Value;
                 return arrStrConnSetup;
             }
             catch (Exception ex)
@@ -119,9 +116,8 @@ namespace CommonClass
         {
             string[] _ConnectionDetails = FunPriStaGetProviderDetails(Convert.ToInt32(ProviderId));
             string StrConnectionString = _ConnectionDetails[0];
-            DataTable _ReturnDataTableObj = new DataTable();
             OracleCommand cmd = new OracleCommand();
-            var dataSet = new DataTable();
+            var dataTable = new DataTable();
             OracleConnection conn = new OracleConnection(StrConnectionString);
             try
             {
@@ -133,7 +129,7 @@ namespace CommonClass
                 cmd.Parameters.Add("RptDate", ReportingDate);
                 cmd.Parameters.Add("TableData", OracleDbType.RefCursor).Direction = ParameterDirection.Output;
                 OracleDataAdapter da = new OracleDataAdapter(cmd);
-                da.Fill(dataSet);
+                da.Fill(dataTable);
             }
             catch (Exception ex)
             {
@@ -144,7 +140,7 @@ namespace CommonClass
                 conn.Close();
             }
 
-            return dataSet;
+            return dataTable;
         }
         public DataTable GetTable(string SpName, String ReportingDate)
         {
@@ -178,21 +174,21 @@ namespace CommonClass
                     }
                     break;
                 case DatabaseType.DB2:
-                    DB2Command cmd6 = new DB2Command();
-                    DB2Connection conn6 = new DB2Connection(StrConnectionString);
+                    DB2Command db2Cmd = new DB2Command();
+                    DB2Connection db2Conn = new DB2Connection(StrConnectionString);
                     try
                     {
-                        conn6.Open();
-                        cmd6.CommandText = SpName;
-                        cmd6.Connection = conn6;
+                        db2Conn.Open();
+                        db2Cmd.CommandText = SpName;
+                        db2Cmd.Connection = db2Conn;
 
-                        cmd6.CommandType = CommandType.StoredProcedure;
+                        db2Cmd.CommandType = CommandType.StoredProcedure;
                         DB2Parameter par1 = new DB2Parameter("RptDate", DB2Type.VarChar, 30);
                         par1.Direction = ParameterDirection.Input;
                         par1.Value = ReportingDate;
-                        cmd6.Parameters.Add(par1);
+                        db2Cmd.Parameters.Add(par1);
 
-                        DB2DataAdapter da1 = new DB2DataAdapter(cmd6);
+                        DB2DataAdapter da1 = new DB2DataAdapter(db2Cmd);
 
                         da1.Fill(_ReturnDataTableObj);
                     }
@@ -202,7 +198,7 @@ namespace CommonClass
                     }
                     finally
                     {
-                        conn6.Close();
+                        db2Conn.Close();
                     }
                     break;
                 default:
@@ -235,7 +231,6 @@ namespace CommonClass
         public string GetRowCount(string tablename)
         {
             string _ReturnRowCount = string.Empty;
-            DataTable _RetunDataTableObj = new DataTable();
             string StrConnectionString = FunPriStaGetConnectionString();
             DatabaseType _CurrentDataBaseType = FunPriStaGetDbType();
             IDbConnection _Conn;
@@ -271,7 +266,6 @@ namespace CommonClass
         }
         public void DeleteTable(string SpName, string DataTable)
         {
-            DataTable _ReturnDataTableObj = new DataTable();
             string StrConnectionString = FunPriStaGetConnectionString();
             DatabaseType _CurrentDataBaseType = FunPriStaGetDbType();
             IDbConnection _Conn;
@@ -606,9 +600,8 @@ namespace CommonClass
                 throw new Exception("Connection Failed (" + ex.Message + ")");
             }
 
-            IDbCommand _Command = _Conn.CreateCommand();
             IDbTransaction _Transaction = _Conn.BeginTransaction();
-            _Command = ClsDataFactory.CreateCommand(_CurrentDataBaseType);
+            IDbCommand _Command = ClsDataFactory.CreateCommand(_CurrentDataBaseType);
             _Command.Connection = _Conn;
             _Command.Transaction = _Transaction;
             try
@@ -664,9 +657,8 @@ namespace CommonClass
                 throw new Exception("Connection Failed (" + ex.Message + ")");
             }
 
-            IDbCommand _Command = _Conn.CreateCommand();
             IDbTransaction _Transaction = _Conn.BeginTransaction();
-            _Command = ClsDataFactory.CreateCommand(_CurrentDataBaseType);
+            IDbCommand _Command = ClsDataFactory.CreateCommand(_CurrentDataBaseType);
             _Command.Connection = _Conn;
             _Command.Transaction = _Transaction;
             try
@@ -1346,7 +1338,6 @@ namespace CommonClass
 
             object returnVal = null;
             String spname = string.Empty;
-            var dataSet = new DataTable();
             try
             {
                 conn.Open();
