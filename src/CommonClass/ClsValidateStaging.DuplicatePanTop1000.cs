@@ -49,10 +49,10 @@ namespace CommonClass
 
                     DataTable dt = new DataTable();
                     dt.Columns.Add("Temp");
-                    foreach (var issue in DataRows2)
+                    foreach (var duplicateRow in DataRows2)
                     {
-                        string PAN = ((string)issue.Attribute(FieldName1).Value);
-                        string BorCustid = ((string)issue.Attribute(FieldName2).Value);
+                        string PAN = duplicateRow.Attribute(FieldName1).Value;
+                        string BorCustid = duplicateRow.Attribute(FieldName2).Value;
                         
                         dt.Rows.Add(PAN + "|" + BorCustid);
                     }
@@ -63,13 +63,13 @@ namespace CommonClass
 
                     if (results.Count() > 0)
                     {
-                        foreach (var issue in results)
+                        foreach (var pair in results)
                         {
 
                             // This splits back the pair built above. Index 0 is the PAN and index
                             // 1 is the borrower identifier.
-                            string PAN = issue.Split('|')[0];
-                            string BorCustid = issue.Split('|')[1];
+                            string PAN = pair.Split('|')[0];
+                            string BorCustid = pair.Split('|')[1];
                             // The count is passed by ref and shared with other checks, so ErrorNo
                             // keeps counting across calls and stays unique in the error document.
                             iErrCount = iErrCount + 1;
@@ -150,11 +150,11 @@ namespace CommonClass
 
             // The file names below are appended directly, so the combined setting must end with a
             // directory separator.
-            string val2 = ConfigurationManager.AppSettings["RepositoryPath"] + ConfigurationManager.AppSettings["XmlDataBasePath"];
+            string xmlDataBasePath = ConfigurationManager.AppSettings["RepositoryPath"] + ConfigurationManager.AppSettings["XmlDataBasePath"];
 
             
             bool IsCims;
-            string IsCimsFromXML = GetReturnAttributeValue(val2 + "Returns.xml", FormId.ToString(), "IsCims");
+            string IsCimsFromXML = GetReturnAttributeValue(xmlDataBasePath + "Returns.xml", FormId.ToString(), "IsCims");
 
             // A missing or unparsable IsCims value falls back to the non-Cims master file.
             if (!bool.TryParse(IsCimsFromXML, out IsCims))
@@ -165,12 +165,12 @@ namespace CommonClass
             var ObjXDocumentMasterFile = new XDocument();
             if (IsCims == true)
             {
-                ObjXDocumentMasterFile = XDocument.Load(val2 + "MasterFile_Cims.xml");
+                ObjXDocumentMasterFile = XDocument.Load(xmlDataBasePath + "MasterFile_Cims.xml");
 
             }
             else
             {
-                ObjXDocumentMasterFile = XDocument.Load(val2 + "MasterFile.xml");
+                ObjXDocumentMasterFile = XDocument.Load(xmlDataBasePath + "MasterFile.xml");
             }
 
 

@@ -51,14 +51,14 @@ namespace CommonClass
                         {
                             // The value is tested untrimmed, so leading or trailing spaces count
                             // against the pattern.
-                            string strTest = dr.Attribute(strFieldName).Value;
+                            string strValue = dr.Attribute(strFieldName).Value;
                             // IsMatch succeeds if the pattern matches anywhere in the value, so a
                             // rule must anchor with ^ and $ to constrain the whole field. A
                             // malformed pattern throws ArgumentException only when the first
                             // non-blank value is reached. The catch below then reports it with
                             // this rule's sheet and field name.
                             Regex regex = new Regex(strRegExp);
-                            if (!regex.IsMatch(strTest))
+                            if (!regex.IsMatch(strValue))
                             {
                                 string PrimaryValue = dr.Attribute(PrimaryField).Value;
                                 string ReportValue = dr.Attribute(strFieldName).Value;
@@ -120,7 +120,6 @@ namespace CommonClass
                         var StagingRows1 = from q in ObjXDocStagging.Descendants("Row") where (q.Attribute("PreLnkBaseId").Value == FieldPID) select q;
                         foreach (var dr in StagingRows1)
                         {
-                            var test = dr.Attribute(strFieldName).Value;
                             if (dr.Attribute(strFieldName).Value.Trim() != "")
                             { 
                                         // Only the named fields get special limits. Every other
@@ -273,7 +272,6 @@ namespace CommonClass
                         {
                             if (dr.Attribute(strFieldName).Value.Trim() != "")
                             {
-                                string test =dr.Attribute(strFieldName).Value;
                                 // Convert.ToDateTime parses with the current culture, so day and
                                 // month order depends on the server. A warning is raised only
                                 // strictly between 1900-01-01 and 2000-01-01, so both of those
@@ -290,7 +288,7 @@ namespace CommonClass
                                             new XAttribute("No", iWrnCount.ToString()),
                                             new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(strSheet))),
                                             new XAttribute("ColumnName", strFieldName),
-                                            new XAttribute("ReportedValue", test),
+                                            new XAttribute("ReportedValue", ReportedValue),
                                             new XAttribute("ExpectedValue", ""),
                                             new XAttribute("Description", "Date should not be less than 01-01-2000. " + strPrimaryField + ":" + PrimaryValue)));
 
@@ -340,7 +338,6 @@ namespace CommonClass
                         {
                             if (dr.Attribute(strFieldName).Value.Trim() != "")
                             {
-                                string test = dr.Attribute(strFieldName).Value;
                                 DateTime intAchievementDate = System.Convert.ToDateTime(dr.Attribute(strFieldName).Value);
                                 // The comparison is strict, so 1900-01-01 itself passes.
                                 if (intAchievementDate < new DateTime(1900, 1, 1))

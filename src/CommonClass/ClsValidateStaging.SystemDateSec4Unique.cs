@@ -182,17 +182,17 @@ namespace CommonClass
                     FieldPID = VConfigrow.Attribute("FieldPID").Value;
 
 
-                    List<string> uniqueStudents = (from dr in rows
-                                                   where dr.Attribute("PreLnkBaseId").Value == FieldPID
-                                                   select dr.Attribute(FieldName).Value).ToList();
+                    List<string> fieldValues = (from dr in rows
+                                                where dr.Attribute("PreLnkBaseId").Value == FieldPID
+                                                select dr.Attribute(FieldName).Value).ToList();
 
                     // Empty values are dropped first so that missing entries never count as
                     // duplicates.
-                    uniqueStudents.RemoveAll(x => x == "");
+                    fieldValues.RemoveAll(x => x == "");
                     // Each group keeps its first value and emits the rest, so a value seen three
                     // times gives two errors. The default comparer is ordinal, so "a" and "a "
                     // count as different values.
-                    var res = uniqueStudents.GroupBy(s => s).SelectMany(grp => grp.Skip(1)).ToList();
+                    var res = fieldValues.GroupBy(s => s).SelectMany(grp => grp.Skip(1)).ToList();
 
                     if (res.Count() > 0)
                     {
