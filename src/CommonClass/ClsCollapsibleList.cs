@@ -18,15 +18,15 @@ namespace  CommonClass
         {
             // ProviderId must be an integer string, otherwise int.Parse throws. All rows are
             // rescanned once for each distinct table.
-            var QueryColumnio = new ClsSqlQuerys().FunPubReturnDataSetTableDetails(int.Parse(ProviderId)).AsEnumerable();
-            var TbFac = from dr in QueryColumnio select dr["table_name"].ToString();
-            var distinctT = TbFac.Distinct();
+            var TableColumns = new ClsSqlQuerys().FunPubReturnDataSetTableDetails(int.Parse(ProviderId)).AsEnumerable();
+            var TableNames = from dr in TableColumns select dr["table_name"].ToString();
+            var DistinctTables = TableNames.Distinct();
             var TableList = new List<ClsCollapsibleList>();
-            foreach (var TableName in distinctT)
+            foreach (var TableName in DistinctTables)
             {
                 var TableEachList = new ClsCollapsibleList();
                 TableEachList.Id = TableName;
-                TableEachList.LstT = (from dr in QueryColumnio where dr["table_name"].ToString() == TableName
+                TableEachList.LstT = (from dr in TableColumns where dr["table_name"].ToString() == TableName
                                       select new ClsCollapsibleList { Id = dr["column_name"].ToString() }).ToList();
                 TableList.Add(TableEachList);
             }

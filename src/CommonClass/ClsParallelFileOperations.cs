@@ -14,7 +14,7 @@ namespace CommonClass
     {
         private static ILogger logger = Log.Logger;
 
-        private static string GetMutextId(string fileName)
+        private static string GetMutexId(string fileName)
         {
             if (fileName == null)
             {
@@ -43,15 +43,15 @@ namespace CommonClass
                 return result;
             }
 
-            string mutexId = GetMutextId(xmlFileName);
+            string mutexId = GetMutexId(xmlFileName);
 
             // Created without initial ownership. WaitOne blocks with no timeout until the lock is
             // free.
-            using (Mutex ideMutex = new Mutex(false, mutexId))
+            using (Mutex mutex = new Mutex(false, mutexId))
             {
                 logger.Debug("Waiting to aquire lock to load xml file {fname}", xmlFileName);
                 // Aquire Lock
-                ideMutex.WaitOne();
+                mutex.WaitOne();
                 try
                 {
                     logger.Debug("Lock aquired to load xml file {fname}", xmlFileName);
@@ -67,7 +67,7 @@ namespace CommonClass
                     // Release Lock
                     logger.Debug("Releasing lock, aquired to load xml file {fname}", xmlFileName);
                     // Must run on the thread that called WaitOne, which the finally ensures.
-                    ideMutex.ReleaseMutex();
+                    mutex.ReleaseMutex();
                 }
             }
             logger.Debug("Returning from GetXDocument() method. xmlFileName = {fname}", xmlFileName);
@@ -91,13 +91,13 @@ namespace CommonClass
                 return result;
             }
 
-            string mutexId = GetMutextId(xmlFileName);
+            string mutexId = GetMutexId(xmlFileName);
 
-            using (Mutex ideMutex = new Mutex(false, mutexId))
+            using (Mutex mutex = new Mutex(false, mutexId))
             {
                 logger.Debug("Waiting to aquire lock to save xml file {fname}", xmlFileName);
                 // Aquire Lock
-                ideMutex.WaitOne();
+                mutex.WaitOne();
                 try
                 {
                     logger.Debug("Lock aquired to load xml file {fname}", xmlFileName);
@@ -113,7 +113,7 @@ namespace CommonClass
                 {
                     // Release Lock
                     logger.Debug("Releasing lock, aquired to save xml file {fname}", xmlFileName);
-                    ideMutex.ReleaseMutex();
+                    mutex.ReleaseMutex();
                 }
             }
             logger.Debug("Returning from SaveXDocument() method. xmlFileName = {fname}", xmlFileName);
