@@ -138,15 +138,14 @@ namespace CommonClass
         public static string RsaEncrypt(string message)
         {
             using RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
-            rsa.FromXmlString(ClsRSAOperations.GetPublicKey());
+            rsa.FromXmlString(GetPublicKey());
 
             // Convert the text to UTF8 bytes
             byte[] textBytes = Encoding.UTF8.GetBytes(message);
 
             // Encrypt the bytes
             byte[] encryptedBytes = rsa.Encrypt(textBytes, RSAEncryptionPadding.Pkcs1);
-            string encryptedMessage = Convert.ToBase64String(encryptedBytes);
-            return encryptedMessage;
+            return Convert.ToBase64String(encryptedBytes);
         }
         public static string RsaDecrypt(string encryptedMessage)
         {
@@ -159,7 +158,7 @@ namespace CommonClass
                 encryptedMessage += new string('=', 4 - paddingLength); // Add padding if needed
             }
             using RSACryptoServiceProvider rsa = new RSACryptoServiceProvider();
-            rsa.FromXmlString(ClsRSAOperations.GetPrivateKey());
+            rsa.FromXmlString(GetPrivateKey());
 
             // Convert the encrypted text from Base64 to bytes
             byte[] encryptedBytes = Convert.FromBase64String(encryptedMessage);
@@ -168,8 +167,7 @@ namespace CommonClass
             byte[] decryptedBytes = rsa.Decrypt(encryptedBytes, RSAEncryptionPadding.Pkcs1);
 
             // Convert the decrypted bytes to UTF8 string
-            string decryptedMessage = Encoding.UTF8.GetString(decryptedBytes);
-            return decryptedMessage;
+            return Encoding.UTF8.GetString(decryptedBytes);
         }
 
     }

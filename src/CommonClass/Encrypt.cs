@@ -59,9 +59,7 @@ namespace CommonClass
 
         public string GetCertificateIdentificationString(string OtherPer)
         {
-            string OtherPara = "";
-            OtherPara = "#End#" + OtherPer + "#End#";
-            return OtherPara;
+            return "#End#" + OtherPer + "#End#";
         }
     }
 }

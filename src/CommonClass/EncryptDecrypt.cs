@@ -24,8 +24,7 @@ namespace CommonClass
                 CryptoStreamMode.Write);
             cs.Write(clearData, 0, clearData.Length);
             cs.Close();
-            byte[] encryptedData = ms.ToArray();
-            return encryptedData;
+            return ms.ToArray();
         }
 
         // Encrypt the string using the TripleDES algorithm
@@ -71,8 +70,7 @@ namespace CommonClass
                 CryptoStreamMode.Write);
             cs.Write(cipherData, 0, cipherData.Length);
             cs.Close();
-            byte[] decryptedData = ms.ToArray();
-            return decryptedData;
+            return ms.ToArray();
         }
 
         // Decrypt the string using the TripleDES algorithm
