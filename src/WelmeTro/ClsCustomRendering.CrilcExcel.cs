@@ -280,7 +280,7 @@ namespace WelmeTro
                 {
                     // Facts are joined by EndsWith on the suffix, so any fact whose contextRef
                     // ends with it is included, whatever its prefix.
-                    var refereferences = lstContextRef.Where(x => x.PropPubStrContextRef.EndsWith(ctext));
+                    var facts = lstContextRef.Where(x => x.PropPubStrContextRef.EndsWith(ctext));
                     // First() cannot find nothing here, because the "asof_" context that produced
                     // the suffix ends with it. It returns the earliest context ending with the
                     // suffix, which is that same context unless an earlier one shares the ending.
@@ -318,7 +318,7 @@ namespace WelmeTro
                     }
                     // If a context has two facts with the same hash code, the later one overwrites
                     // the cell.
-                    foreach (ClsContextRef refCall in refereferences)
+                    foreach (ClsContextRef refCall in facts)
                     {
                         // Columns 3, 4, 9, 10, 12–29 and 72 are copied as reported. Columns 30–59,
                         // 61–64, 66–71 and 73–75 are scaled through ValueAfterDivision. Columns 60
@@ -569,7 +569,7 @@ namespace WelmeTro
                 rowCnt = 0;
                 foreach (string ctext in lstContext)
                 {
-                    var refereferences = lstContextRef.Where(x => x.PropPubStrContextRef.EndsWith(ctext)).ToList();
+                    var facts = lstContextRef.Where(x => x.PropPubStrContextRef.EndsWith(ctext)).ToList();
                     ClsContext con = lstlstContext.Where(x => x.PropPubStrContextID.EndsWith(ctext)).First();
                     foreach (ClsDimDom dom in con.PropPubLstTypedDimDom)
                     {
@@ -598,7 +598,7 @@ namespace WelmeTro
                                 break;
                         }
                     }
-                    foreach (ClsContextRef refCall in refereferences)
+                    foreach (ClsContextRef refCall in facts)
                     {
                         switch (refCall.PropPubStrPrimaryElementHashCode)
                         {
@@ -848,7 +848,7 @@ namespace WelmeTro
                 foreach (string ctext in lstContext)
                 {
                     strLargeBorr[rowCnt, 0] = Convert.ToString(rowCnt + 1);
-                    var refereferences = lstContextRef.Where(x => x.PropPubStrContextRef.EndsWith(ctext));
+                    var facts = lstContextRef.Where(x => x.PropPubStrContextRef.EndsWith(ctext));
                     ClsContext con = lstlstContext.Where(x => x.PropPubStrContextID.EndsWith(ctext)).First();
                     foreach (ClsDimDom dom in con.PropPubLstTypedDimDom)
                     {
@@ -874,7 +874,7 @@ namespace WelmeTro
                                 break;
                         }
                     }
-                    foreach (ClsContextRef refCall in refereferences)
+                    foreach (ClsContextRef refCall in facts)
                     {
                         switch (refCall.PropPubStrPrimaryElementHashCode)
                         {
@@ -945,7 +945,7 @@ namespace WelmeTro
                 // single row, and the last value for each column wins.
                 foreach (string ctext in lstContext)
                 {
-                    var refereferences = lstContextRef.Where(x => x.PropPubStrContextRef.EndsWith(ctext)).ToList();
+                    var facts = lstContextRef.Where(x => x.PropPubStrContextRef.EndsWith(ctext)).ToList();
                     ClsContext con = lstlstContext.Where(x => x.PropPubStrContextID.EndsWith(ctext)).First();
                     foreach (ClsDimDom dom in con.PropPubLstTypedDimDom)
                     {
@@ -971,7 +971,7 @@ namespace WelmeTro
                                 break;
                         }
                     }
-                    foreach (ClsContextRef refCall in refereferences)
+                    foreach (ClsContextRef refCall in facts)
                     {
                         switch (refCall.PropPubStrPrimaryElementHashCode)
                         {
@@ -1035,7 +1035,7 @@ namespace WelmeTro
                 rowCnt = 0;
                 foreach (string cText in lstContextID)
                 {
-                    var refracts = lstContextRef.Where(x => x.PropPubStrContextRef.EndsWith(cText));
+                    var facts = lstContextRef.Where(x => x.PropPubStrContextRef.EndsWith(cText));
                     ClsContext con = lstlstContext.Where(x => x.PropPubStrContextID.EndsWith(cText)).First();
                     strSec3[rowCnt, 0] = Convert.ToString(rowCnt + 1);
                     foreach (ClsDimDom dom in con.PropPubLstTypedDimDom)
@@ -1050,7 +1050,7 @@ namespace WelmeTro
                                 break;
                         }
                     }
-                    foreach (ClsContextRef refCall in refracts)
+                    foreach (ClsContextRef refCall in facts)
                     {
                         switch (refCall.PropPubStrPrimaryElementHashCode)
                         {
@@ -1106,7 +1106,7 @@ namespace WelmeTro
                 rowCnt = 0;
                 foreach (string cText in lstContextID)
                 {
-                    var refracts = lstContextRef.Where(x => x.PropPubStrContextRef.EndsWith(cText)).ToList();
+                    var facts = lstContextRef.Where(x => x.PropPubStrContextRef.EndsWith(cText)).ToList();
                     ClsContext con = lstlstContext.Where(x => x.PropPubStrContextID.EndsWith(cText)).First();
                     foreach (ClsDimDom dom in con.PropPubLstTypedDimDom)
                     {
@@ -1120,7 +1120,7 @@ namespace WelmeTro
                                 break;
                         }
                     }
-                    foreach (ClsContextRef refCall in refracts)
+                    foreach (ClsContextRef refCall in facts)
                     {
                         switch (refCall.PropPubStrPrimaryElementHashCode)
                         {
@@ -1190,7 +1190,7 @@ namespace WelmeTro
                     // Because the join is by suffix, an "asof_" context and a "fromto_" context
                     // with the same suffix each add a row. Each of those rows gathers the facts of
                     // both contexts.
-                    var refracts = lstContextRef.Where(x => x.PropPubStrContextRef.EndsWith(cText)).ToList();
+                    var facts = lstContextRef.Where(x => x.PropPubStrContextRef.EndsWith(cText)).ToList();
                     ClsContext con = lstlstContext.Where(x => x.PropPubStrContextID.EndsWith(cText)).First();
                     foreach (ClsDimDom dom in con.PropPubLstTypedDimDom)
                     {
@@ -1207,7 +1207,7 @@ namespace WelmeTro
                                 break;
                         }
                     }
-                    foreach (ClsContextRef refCall in refracts)
+                    foreach (ClsContextRef refCall in facts)
                     {
                         switch (refCall.PropPubStrPrimaryElementHashCode)
                         {

@@ -37,7 +37,7 @@ namespace WelmeTro
                 String[] ContextRefValue = null;
                 foreach (var FactItem in Fact)
                 {
-                    var DimomlLst = new List<ClsDimDom>();
+                    var DimDomLst = new List<ClsDimDom>();
                     var contextref = new ClsContextRef();
 
                     // The contextRef is split on '_'. For example, "asof_D_M1" gives ToDate "D"
@@ -53,18 +53,17 @@ namespace WelmeTro
                         {
                             // Tokens containing "OOOOOOOO" are not added as dimensions.
                             if (!ContextRefValue[i].Contains("OOOOOOOO"))
-                                DimomlLst.Add(new ClsDimDom { PropPubStrDimension = "", PropPubStrDimensionHashCode=0, PropPubStrDomain = ContextRefValue[i], PropPubStrDomainMember = "" });
+                                DimDomLst.Add(new ClsDimDom { PropPubStrDimension = "", PropPubStrDimensionHashCode=0, PropPubStrDomain = ContextRefValue[i], PropPubStrDomainMember = "" });
                         }
                     }
                     else if (ContextRefValue[0] == "fromto")
                     {
                         contextref.PropPubStrToDate = ContextRefValue[1];
                         contextref.PropPubStrFromDate = ContextRefValue[2];
-                        int z = 3;
-                        for (int i = z; i < ContextRefValue.Length; i++)
+                        for (int i = 3; i < ContextRefValue.Length; i++)
                         {
                             if (!FactItem.Attribute("contextRef").Value.Split('_')[i].Contains("OOOOOOOO"))
-                                DimomlLst.Add(new ClsDimDom { PropPubStrDimension = "", PropPubStrDimensionHashCode = 0, PropPubStrDomain = FactItem.Attribute("contextRef").Value.Split('_')[i], PropPubStrDomainMember = "" });
+                                DimDomLst.Add(new ClsDimDom { PropPubStrDimension = "", PropPubStrDimensionHashCode = 0, PropPubStrDomain = FactItem.Attribute("contextRef").Value.Split('_')[i], PropPubStrDomainMember = "" });
                         }
                     }
                     contextref.PropPubUnit = FactItem.Attribute("unitRef") != null ? FactItem.Attribute("unitRef").Value : "";
@@ -75,11 +74,11 @@ namespace WelmeTro
                     // Names not in the dictionary keep the hash code 0.
                     PubPropDictionary.TryGetValue(FactItem.Name.LocalName, out localnameint);
                     contextref.PropPubStrPrimaryElementHashCode = localnameint;
-                    contextref.PropPubStrContextRef = FactItem.Attribute("contextRef").Value; ;
-                    contextref.PropPubStrValue = FactItem.Value; ;
+                    contextref.PropPubStrContextRef = FactItem.Attribute("contextRef").Value;
+                    contextref.PropPubStrValue = FactItem.Value;
                     // Unlike unit and decimals, a missing id gives null, not "".
                     contextref.PropPubStrFootNoteId = FactItem.Attribute("id") != null ? FactItem.Attribute("id").Value : null;
-                    contextref.PropPubLstDimDom = DimomlLst;
+                    contextref.PropPubLstDimDom = DimDomLst;
                     ContextRefLst.Add(contextref);
                 }
                 return ContextRefLst;

@@ -597,8 +597,7 @@ namespace WelmeTro
         /// </summary>
         public string CRILCRendering(int intReturnId, string strInstancePath)
         {
-            string fileName = CRILCHtmlRenderingNew(intReturnId, strInstancePath);
-            return fileName;
+            return CRILCHtmlRenderingNew(intReturnId, strInstancePath);
         }
 
         /// <summary>
@@ -629,8 +628,7 @@ namespace WelmeTro
 
         public double ValueAfterDivision(string PropPubStrValue, int divider)
         {
-            double value = Convert.ToDouble(PropPubStrValue) / divider;
-            return value;
+            return Convert.ToDouble(PropPubStrValue) / divider;
         }
         //New
         public List<ClsContext> FunPubGetSegment(string StrInstancePath)
