@@ -61,7 +61,6 @@ namespace CommonClass
             string sSheetID = null;
 
             var ObjOutButtonVal = from xx in ObjXDocValConfig.Descendants("Row") where xx.Attribute("ValType").Value == "555" && xx.Attribute("FormId").Value == FormId.ToString() select xx;
-            var ObjStaggingRow = ObjXDocStagging.Descendants("Row");
 
             try
             {

@@ -244,7 +244,6 @@ namespace CommonClass
             string PrimaryField = "";
             string[] FieldValue = { "" };
             string SheetId;
-            string CompareFieldSMASatValue = string.Empty;
 
             // ValType 62 requires the field to be filled for SMA-0, SMA-1 and SMA-2 accounts,
             // complementing the "NA" blank rule under ValType 12.

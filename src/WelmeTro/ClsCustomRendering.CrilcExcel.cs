@@ -1154,7 +1154,6 @@ namespace WelmeTro
 
                 //ReportingOfNonCooperativeBorrowersLIST
                 List<string> lstsec4Contextid = new List<string>();
-                List<string> lstsumBefcontextid = new List<string>();
                 // Sec-4 accepts two or three typed dimensions with one explicit dimension, and the
                 // ID must contain "ReportingOfNonCooperativeBorrowersMember".
                 List<ClsContext> lstReportingSelfHelpNonCoop = lstlstContext.Where(x => x.PropPubLstDimDom != null && (x.PropPubLstTypedDimDom.Count() == 2 || x.PropPubLstTypedDimDom.Count() == 3)).ToList();

@@ -1409,7 +1409,6 @@ td:first-child {
             TableSection4.Append("<th>(Rs. Lakh)<br>Status ***</th></tr>");
 
             List<string> lstPanContext_Section4 = new List<string>();
-            List<string> lstAsofContext_Section4 = new List<string>();
             // Non-cooperative borrower contexts carry two or three typed members.
             var printTableSection4 = lstContext.Where(x => x.PropPubLstDimDom != null && (x.PropPubLstTypedDimDom.Count() == 2 || x.PropPubLstTypedDimDom.Count() == 3)).ToList();
             arrayLenght = 0;

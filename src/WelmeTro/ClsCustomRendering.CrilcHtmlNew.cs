@@ -22,8 +22,7 @@ namespace WelmeTro
       {
          try
          {
-            string output = strForWrite;
-            byte[] intextBytes = System.Text.Encoding.ASCII.GetBytes(output);
+            byte[] intextBytes = System.Text.Encoding.ASCII.GetBytes(strForWrite);
             MemoryStream stream = new MemoryStream(intextBytes);
             FileStream file = new FileStream(FilePath, FileMode.Append, FileAccess.Write);
             stream.WriteTo(file);
@@ -57,7 +56,6 @@ namespace WelmeTro
                Directory.CreateDirectory(renderDirPath);
             }
             renderedFileWithPath = Path.Combine(renderDirPath, instanceFileName);
-            StringBuilder stringBuilder = new StringBuilder();
             string divCrilcCustomReport = "<style type='text/css'>\r\n" +
             "        table {\r\n" +
             "    border:1px;\r\n" +
@@ -104,7 +102,6 @@ namespace WelmeTro
       private void FunPubGetContext(string filePath)
       {
          string contextId;
-         uint totalregulatorycontext = 0;
          var xmlFile = XmlReader.Create(filePath);
          // ReadOuterXml leaves the reader on the next node already, so no Read follows it.
          bool positioned = false;
@@ -232,7 +229,6 @@ namespace WelmeTro
                            clsContextRef.PropPubStrFootNoteId = ins.Attribute("id") != null ? ins.Attribute("id").Value : null;
                            clsContextRef.PropPubLstDimDom = dimDomList;
 
-                           totalregulatorycontext++;
                            collection.ContextRefList.Add(clsContextRef);
                         }
                      }
@@ -253,7 +249,6 @@ namespace WelmeTro
       /// </summary>
       private void ParallelHtmlRendering()
       {
-         StringBuilder stringBuilder = new StringBuilder();
          string strGeneralHtml, strSignHtml, strBankCapital;
          List<Task<StringBuilder>> tasks = new List<Task<StringBuilder>>();
 
