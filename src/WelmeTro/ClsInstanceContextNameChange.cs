@@ -19,27 +19,25 @@ namespace WelmeTro
             isSuccess = false;
             try {
                 string cName = string.Empty;
-                List<string> lYr = new List<string>();
                 string str = string.Empty;
                 string orgInsFilePath = InsPath + InsNameOrg;
                 string newInsFilePath = InsPath + InsFileNew;
                 int initId = 0;
                 XmlDocument OrgINSDoc = new XmlDocument();
                 OrgINSDoc.Load(orgInsFilePath);
-                XmlNodeList Cncxt = OrgINSDoc.GetElementsByTagName("xbrli:context");
+                XmlNodeList contexts = OrgINSDoc.GetElementsByTagName("xbrli:context");
                 // Replacement works on the raw file text rather than the parsed DOM, so every
                 // quoted occurrence of an old id is renamed, including references from facts.
                 str = File.ReadAllText(orgInsFilePath);
-                foreach (XmlNode xElement in Cncxt)
+                foreach (XmlNode context in contexts)
                 {
                     string name = String.Empty;
                     initId = initId + 1;
                     // The new id carries \uFFFF, which no XML text can hold, until every old id is
                     // replaced, so a later old id such as "Ctx_1" never matches a new one.
                     name = @"'Ctx_" + initId.ToString() + "\uFFFF'";
-                    if (xElement.Attributes["id"] != null)
-                        cName = Convert.ToString(xElement.Attributes["id"].Value);
-                    lYr.Add(cName);
+                    if (context.Attributes["id"] != null)
+                        cName = Convert.ToString(context.Attributes["id"].Value);
                     // Single- and double-quoted occurrences are both rewritten. The new id is
                     // always written in single quotes.
                     if (str.Contains("'" + cName + "'"))

@@ -54,8 +54,7 @@ namespace WelmeTro
                         return false;
                     break;
                 case 5:
-                    bool isMatch = Regex.IsMatch(sValue,@"^[a-z0-9_\+-]+(\.[a-z0-9_\+-]+)*@[a-z0-9-]+(\.[a-z0-9-]+)*\.([a-z]{2,})$",RegexOptions.IgnoreCase);
-                    return isMatch;
+                    return Regex.IsMatch(sValue,@"^[a-z0-9_\+-]+(\.[a-z0-9_\+-]+)*@[a-z0-9-]+(\.[a-z0-9-]+)*\.([a-z]{2,})$",RegexOptions.IgnoreCase);
                 case 6:
                     if (sValue.Length < iLength)
                         return false ;
