@@ -31,17 +31,15 @@ namespace CommonClass
             var fetchFieldValidation = from q in ObjXDocValConfig.Descendants("Row")
                                        where q.Attribute("ValType").Value == "18" && q.Attribute("FormId").Value == FormId.ToString()
                                        select q;
-            var fetchFileInfo = from q in ObjXDocStagging.Descendants("Row")
-                                select q;
             try
             {
-                foreach (var II in fetchFieldValidation)
+                foreach (var ConfigRow in fetchFieldValidation)
                 {
-                    FieldName = II.Attribute("FieldName").Value;
-                    CompareLength = II.Attribute("CompareLength").Value;
-                    FieldPID = II.Attribute("FieldPID").Value;
-                    PrimaryField = II.Attribute("PrimaryField").Value;
-                    SheetID = II.Attribute("SheetID").Value;
+                    FieldName = ConfigRow.Attribute("FieldName").Value;
+                    CompareLength = ConfigRow.Attribute("CompareLength").Value;
+                    FieldPID = ConfigRow.Attribute("FieldPID").Value;
+                    PrimaryField = ConfigRow.Attribute("PrimaryField").Value;
+                    SheetID = ConfigRow.Attribute("SheetID").Value;
 
                     // Sizes come from the character counts of CompareLength, not its numeric
                     // value. "99999.99" allows 5 integer and 2 decimal characters, and "12.3"
@@ -74,7 +72,7 @@ namespace CommonClass
                                                 }).ToArray();
                         if (get_DetailErrors.Count() > 0)
                         {
-                            foreach (var III in get_DetailErrors)
+                            foreach (var DetailError in get_DetailErrors)
                             {
                                 // iErrCount is passed by ref and shared with the other checks, so
                                 // ErrorNo continues the running count instead of restarting at 1.
@@ -87,9 +85,9 @@ namespace CommonClass
                                 new XAttribute("ErrorNo", iErrCount.ToString()),
                                 new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID))),
                                 new XAttribute("ColumnName", FieldName),
-                                new XAttribute("ReportedValue", III.ReportedValue),
+                                new XAttribute("ReportedValue", DetailError.ReportedValue),
                                 new XAttribute("ExpectedValue", ""),
-                                new XAttribute("Description", FieldName + " Value should be non-negative and of size (" + CompareLength + ")," + PrimaryField + ":" + III.PanNo)));
+                                new XAttribute("Description", FieldName + " Value should be non-negative and of size (" + CompareLength + ")," + PrimaryField + ":" + DetailError.PanNo)));
                             }
                         }
                     }
@@ -109,7 +107,7 @@ namespace CommonClass
                                                 }).ToArray();
                         if (get_DetailErrors.Count() > 0)
                         {
-                            foreach (var III in get_DetailErrors)
+                            foreach (var DetailError in get_DetailErrors)
                             {
                                 iErrCount = iErrCount + 1;
 
@@ -117,9 +115,9 @@ namespace CommonClass
                                 new XAttribute("ErrorNo", iErrCount.ToString()),
                                 new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID))),
                                 new XAttribute("ColumnName", FieldName),
-                                new XAttribute("ReportedValue", III.ReportedValue),
+                                new XAttribute("ReportedValue", DetailError.ReportedValue),
                                 new XAttribute("ExpectedValue", ""),
-                                new XAttribute("Description", FieldName + " Value should be non-negative and of size (" + CompareLength + ")," + PrimaryField + ":" + III.PanNo)));
+                                new XAttribute("Description", FieldName + " Value should be non-negative and of size (" + CompareLength + ")," + PrimaryField + ":" + DetailError.PanNo)));
                             }
                         }
                     }
@@ -150,17 +148,14 @@ namespace CommonClass
             var fetchFieldValidation = from q in ObjXDocValConfig.Descendants("Row")
                                        where q.Attribute("ValType").Value == "19" && q.Attribute("FormId").Value == FormId.ToString()
                                        select q;
-
-            var fetchFileInfo = from q in ObjXDocStagging.Descendants("Row")
-                                select q;
             try
             {
-                foreach (var II in fetchFieldValidation)
+                foreach (var ConfigRow in fetchFieldValidation)
                 {
-                    FieldName = II.Attribute("FieldName").Value;
-                    FieldPID = II.Attribute("FieldPID").Value;
-                    PrimaryField = II.Attribute("PrimaryField").Value;
-                    SheetID = II.Attribute("SheetID").Value;
+                    FieldName = ConfigRow.Attribute("FieldName").Value;
+                    FieldPID = ConfigRow.Attribute("FieldPID").Value;
+                    PrimaryField = ConfigRow.Attribute("PrimaryField").Value;
+                    SheetID = ConfigRow.Attribute("SheetID").Value;
                     // Only part lengths are tested. There must be three parts: the first exactly 4
                     // characters, the second at most 2 and the third at most 2. "2024-5-7"
                     // passes, while "24-05-07", "2024-005-07" and "2024-05" are reported.
@@ -183,7 +178,7 @@ namespace CommonClass
                                              }).ToArray();
                     if (get_DetailErrors1.Count() > 0)
                     {
-                        foreach (var III in get_DetailErrors1)
+                        foreach (var DetailError in get_DetailErrors1)
                         {
                             iErrCount = iErrCount + 1;
 
@@ -191,9 +186,9 @@ namespace CommonClass
                             new XAttribute("ErrorNo", iErrCount.ToString()),
                             new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID))),
                             new XAttribute("ColumnName", FieldName),
-                            new XAttribute("ReportedValue", III.ReportedValue),
+                            new XAttribute("ReportedValue", DetailError.ReportedValue),
                             new XAttribute("ExpectedValue", ""),
-                            new XAttribute("Description", FieldName + " Should be in the format (yyyy-mm-dd)," + PrimaryField + ":" + III.PanNo)));
+                            new XAttribute("Description", FieldName + " Should be in the format (yyyy-mm-dd)," + PrimaryField + ":" + DetailError.PanNo)));
                         }
                     }
                     // Non-blank values with no '-' at all fall outside the query above and are
@@ -210,16 +205,16 @@ namespace CommonClass
                                             }).ToArray();
                     if (get_DetailErrors.Count() > 0)
                     {
-                        foreach (var III in get_DetailErrors)
+                        foreach (var DetailError in get_DetailErrors)
                         {
                             iErrCount = iErrCount + 1;
                             xmlRecordError.Root.Add(new XElement("Error",
                             new XAttribute("ErrorNo", iErrCount.ToString()),
                             new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID))),
                             new XAttribute("ColumnName", FieldName),
-                            new XAttribute("ReportedValue", III.ReportedValue),
+                            new XAttribute("ReportedValue", DetailError.ReportedValue),
                             new XAttribute("ExpectedValue", ""),
-                            new XAttribute("Description", FieldName + " Should be in the format (yyyy-mm-dd)," + PrimaryField + ":" + III.PanNo)));
+                            new XAttribute("Description", FieldName + " Should be in the format (yyyy-mm-dd)," + PrimaryField + ":" + DetailError.PanNo)));
                         }
                     }
                     
@@ -248,17 +243,15 @@ namespace CommonClass
             var fetchFieldValidation = from q in ObjXDocValConfig.Descendants("Row")
                                        where q.Attribute("ValType").Value == "20" && q.Attribute("FormId").Value == FormId.ToString()
                                        select q;
-            var fetchFileInfo = from q in ObjXDocStagging.Descendants("Row")
-                                select q;
 
 
-            foreach (var II in fetchFieldValidation)
+            foreach (var ConfigRow in fetchFieldValidation)
             {
-                SheetID = II.Attribute("SheetID").Value;
-                Code = II.Attribute("Code").Value;
-                TypeVal = II.Attribute("TypeVal").Value;
-                FieldPID = II.Attribute("FieldPID").Value;
-                Desc = II.Attribute("Desc").Value;
+                SheetID = ConfigRow.Attribute("SheetID").Value;
+                Code = ConfigRow.Attribute("Code").Value;
+                TypeVal = ConfigRow.Attribute("TypeVal").Value;
+                FieldPID = ConfigRow.Attribute("FieldPID").Value;
+                Desc = ConfigRow.Attribute("Desc").Value;
 
                 if (TypeVal.ToUpper() == "MAN")
                 {
@@ -275,17 +268,17 @@ namespace CommonClass
                                             }).ToArray();
                     if (get_DetailErrors.Count() > 0)
                     {
-                        foreach (var III in get_DetailErrors)
+                        foreach (var DetailError in get_DetailErrors)
                         {
                             iErrCount = iErrCount + 1;
 
                             xmlRecordError.Root.Add(new XElement("Error",
                             new XAttribute("ErrorNo", iErrCount.ToString()),
                             new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID))),
-                            new XAttribute("ColumnName", III.Desc),
-                            new XAttribute("ReportedValue", III.ReportedValue),
+                            new XAttribute("ColumnName", DetailError.Desc),
+                            new XAttribute("ReportedValue", DetailError.ReportedValue),
                             new XAttribute("ExpectedValue", ""),
-                            new XAttribute("Description", III.Desc + " Is Mandatory.")));
+                            new XAttribute("Description", DetailError.Desc + " Is Mandatory.")));
                         }
                     }
                 }
@@ -311,17 +304,17 @@ namespace CommonClass
                                             }).ToArray();
                     if (get_DetailErrors.Count() > 0)
                     {
-                        foreach (var III in get_DetailErrors)
+                        foreach (var DetailError in get_DetailErrors)
                         {
                             iErrCount = iErrCount + 1;
 
                             xmlRecordError.Root.Add(new XElement("Error",
                             new XAttribute("ErrorNo", iErrCount.ToString()),
                             new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID))),
-                            new XAttribute("ColumnName", III.Desc),
-                            new XAttribute("ReportedValue", III.ReportedValue),
+                            new XAttribute("ColumnName", DetailError.Desc),
+                            new XAttribute("ReportedValue", DetailError.ReportedValue),
                             new XAttribute("ExpectedValue", ""),
-                            new XAttribute("Description", III.Desc + "Should be in the format (yyyy-mm-dd).")));
+                            new XAttribute("Description", DetailError.Desc + "Should be in the format (yyyy-mm-dd).")));
                         }
                     }
                 }
@@ -366,17 +359,17 @@ namespace CommonClass
                                             }).ToArray();
                     if (get_DetailErrors.Count() > 0)
                     {
-                        foreach (var III in get_DetailErrors)
+                        foreach (var DetailError in get_DetailErrors)
                         {
                             iErrCount = iErrCount + 1;
 
                             xmlRecordError.Root.Add(new XElement("Error",
                             new XAttribute("ErrorNo", iErrCount.ToString()),
                             new XAttribute("Sheet", Enum.GetName(typeof(SheetDetail), Convert.ToInt32(SheetID))),
-                            new XAttribute("ColumnName", III.Desc),
-                            new XAttribute("ReportedValue", III.ReportedValue),
+                            new XAttribute("ColumnName", DetailError.Desc),
+                            new XAttribute("ReportedValue", DetailError.ReportedValue),
                             new XAttribute("ExpectedValue", ""),
-                            new XAttribute("Description", III.Desc + " Doesnt Match with Master.,")));
+                            new XAttribute("Description", DetailError.Desc + " Doesnt Match with Master.,")));
                         }
                     }
                 }
