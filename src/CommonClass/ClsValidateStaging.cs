@@ -95,20 +95,20 @@ namespace CommonClass
         {
             try
             {
-                // Load the main XML file (first part)
+                // Load the main XML file
                 string mainXmlPath = ConfigurationManager.AppSettings["RepositoryPath"] + ConfigurationManager.AppSettings["XmlDataBasePath"] + "iDealConfig.xml";
                 XDocument mainXDoc = ClsParallelFileOperations.GetXDocument(mainXmlPath);
 
-                // Step 1: Filter the rows where Name = NilReporting
+                // Filter the rows where Name = NilReporting
                 var filteredElements = mainXDoc.Descendants("Row").Where(e => e.Attribute("Name") != null && e.Attribute("Name").Value == "NilReporting");
 
-                // Load the second XML file (validation configuration, second part)
+                // Load the validation configuration
                 XDocument validationXDoc = ClsParallelFileOperations.GetXDocument(xmlFilePath);
 
                 // Create a new XML that only contains the filtered and matching rows
                 List<XElement> filteredRows = new List<XElement>();
 
-                // Step 2: Loop through the filtered rows
+                // Loop through the filtered rows
                 foreach (var filteredRow in filteredElements)
                 {
                     // Get the ReturnId and FieldPIDs from the filtered element
@@ -118,14 +118,14 @@ namespace CommonClass
                     // returns null instead of skipping that row.
                     string[] fieldPidsArray = fieldPidsToFilter.Split('|');
 
-                    // Step 3: Filter rows from validationXDoc where FormId = ReturnId and FieldPID is in the fieldPidsArray
+                    // Filter rows from validationXDoc where FormId = ReturnId and FieldPID is in the fieldPidsArray
                     var matchingRows = validationXDoc.Descendants("Row").Where(row => row.Attribute("FormId")?.Value == returnId && fieldPidsArray.Contains(row.Attribute("FieldPID")?.Value));
 
-                    // Step 4: Add the matching rows to the new XML
+                    // Add the matching rows to the new XML
                     filteredRows.AddRange(matchingRows);
                 }
 
-                // Step 5: Create the filtered XDocument with the matching rows
+                // Create the filtered XDocument with the matching rows
                 XDocument filteredXDoc = new XDocument(new XElement("Document", filteredRows));
 
                 // Return the filtered XDocument that contains the required rows

@@ -630,7 +630,6 @@ namespace WelmeTro
         {
             return Convert.ToDouble(PropPubStrValue) / divider;
         }
-        //New
         public List<ClsContext> FunPubGetSegment(string StrInstancePath)
         {
 
