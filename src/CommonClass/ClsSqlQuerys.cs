@@ -1164,13 +1164,13 @@ namespace CommonClass
             IDbCommand _Command = ClsDataFactory.CreateCommand(_CurrentDataBaseType);
             DataSet _ObjDataSetLoc;
             DbDataAdapter _ObjAdapter;
-            foreach (ClsConditionalQuery _CurrLocDicStrStrQueries in ObjDicStrStrLocQueries)
+            foreach (ClsConditionalQuery _CurrLocQuery in ObjDicStrStrLocQueries)
             {
 
                 _Command.Connection = _Conn;
-                if (_CurrLocDicStrStrQueries.PropPubStrCondQuery != null)
+                if (_CurrLocQuery.PropPubStrCondQuery != null)
                 {
-                    _Command.CommandText = _CurrLocDicStrStrQueries.PropPubStrCondQuery;
+                    _Command.CommandText = _CurrLocQuery.PropPubStrCondQuery;
                     if (_Conn.State == ConnectionState.Closed && _Conn != null)
                         _Conn.Open();
                     _ObjDataSetLoc = new DataSet();
@@ -1179,25 +1179,25 @@ namespace CommonClass
 
                     if (_ObjDataSetLoc.Tables[0].Rows.Count > 0)
                     {
-                        ObjLstClsLocCond.Add(new ClsConditionalReturn() { PropPubStrQueryId = _CurrLocDicStrStrQueries.PropPubStrQueryId, PropPubIntQueryStatus = -1, PropPubIntNoOfRowsAffected = null });
+                        ObjLstClsLocCond.Add(new ClsConditionalReturn() { PropPubStrQueryId = _CurrLocQuery.PropPubStrQueryId, PropPubIntQueryStatus = -1, PropPubIntNoOfRowsAffected = null });
                         continue;
                     }
                 }
                 List<int> _ObjLstIntLocNoOfAffRec = new List<int>();
                 if (ObjBoolInsertSatisfiedQueries)
                 {
-                    foreach (string _CurrStrQuery in _CurrLocDicStrStrQueries.PropPubStrExeQuery)
+                    foreach (string _CurrStrQuery in _CurrLocQuery.PropPubStrExeQuery)
                     {
                         _Command.CommandText = _CurrStrQuery;
                         if (_Conn.State == ConnectionState.Closed && _Conn != null)
                             _Conn.Open();
                         _ObjLstIntLocNoOfAffRec.Add(_Command.ExecuteNonQuery());
                     }
-                    ObjLstClsLocCond.Add(new ClsConditionalReturn() { PropPubStrQueryId = _CurrLocDicStrStrQueries.PropPubStrQueryId, PropPubIntQueryStatus = 1, PropPubIntNoOfRowsAffected = _ObjLstIntLocNoOfAffRec });
+                    ObjLstClsLocCond.Add(new ClsConditionalReturn() { PropPubStrQueryId = _CurrLocQuery.PropPubStrQueryId, PropPubIntQueryStatus = 1, PropPubIntNoOfRowsAffected = _ObjLstIntLocNoOfAffRec });
                 }
                 else
                 {
-                    ObjLstClsLocCond.Add(new ClsConditionalReturn() { PropPubStrQueryId = _CurrLocDicStrStrQueries.PropPubStrQueryId, PropPubIntQueryStatus = 0, PropPubIntNoOfRowsAffected = _ObjLstIntLocNoOfAffRec });
+                    ObjLstClsLocCond.Add(new ClsConditionalReturn() { PropPubStrQueryId = _CurrLocQuery.PropPubStrQueryId, PropPubIntQueryStatus = 0, PropPubIntNoOfRowsAffected = _ObjLstIntLocNoOfAffRec });
                 }
             }
             if (!ObjBoolInsertSatisfiedQueries)
@@ -1205,17 +1205,17 @@ namespace CommonClass
                 List<ClsConditionalReturn> _ObjListClsCondReturnLoc = new List<ClsConditionalReturn>();
                 if (ObjLstClsLocCond.Where(dr => dr.PropPubIntQueryStatus == 0).Count() == ObjLstClsLocCond.Count())
                 {
-                    foreach (ClsConditionalQuery _CurrLocDicStrStrQueries in ObjDicStrStrLocQueries)
+                    foreach (ClsConditionalQuery _CurrLocQuery in ObjDicStrStrLocQueries)
                     {
                         List<int> _ObjLstIntLocNoOfAffRec = new List<int>();
-                        foreach (string _CurrStrQuery in _CurrLocDicStrStrQueries.PropPubStrExeQuery)
+                        foreach (string _CurrStrQuery in _CurrLocQuery.PropPubStrExeQuery)
                         {
                             _Command.CommandText = _CurrStrQuery;
                             if (_Conn.State == ConnectionState.Closed && _Conn != null)
                                 _Conn.Open();
                             _ObjLstIntLocNoOfAffRec.Add(_Command.ExecuteNonQuery());
                         }
-                        _ObjListClsCondReturnLoc.Add(new ClsConditionalReturn() { PropPubStrQueryId = _CurrLocDicStrStrQueries.PropPubStrQueryId, PropPubIntQueryStatus = 1, PropPubIntNoOfRowsAffected = _ObjLstIntLocNoOfAffRec });
+                        _ObjListClsCondReturnLoc.Add(new ClsConditionalReturn() { PropPubStrQueryId = _CurrLocQuery.PropPubStrQueryId, PropPubIntQueryStatus = 1, PropPubIntNoOfRowsAffected = _ObjLstIntLocNoOfAffRec });
                     }
                     if (_Conn.State == ConnectionState.Open)
                         _Conn.Close();
