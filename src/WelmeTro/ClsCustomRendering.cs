@@ -663,9 +663,9 @@ namespace WelmeTro
                 {
                     if (node.Name.LocalName == "segment")
                     {
-                        foreach (XElement SgmentTag in node.Elements())
+                        foreach (XElement SegmentTag in node.Elements())
                         {
-                            if (SgmentTag.Name.LocalName == "typedMember")
+                            if (SegmentTag.Name.LocalName == "typedMember")
                             {
                                 try
                                 {
@@ -678,16 +678,16 @@ namespace WelmeTro
                                     ClsContext.PropPubLstTypedDimDom.Add(
                                             new ClsDimDom
                                             {
-                                                PropPubStrDimension = SgmentTag.Attribute("dimension").Value.Split(':')[1],
-                                                PropPubStrDimensionHashCode = PubPropDictionary[SgmentTag.Attribute("dimension").Value.Split(':')[1]],
-                                                PropPubStrDomain = SgmentTag.Value,
-                                                PropPubStrDomainMember = (SgmentTag.HasElements) ? SgmentTag.Elements().First().Name.LocalName : null,
+                                                PropPubStrDimension = SegmentTag.Attribute("dimension").Value.Split(':')[1],
+                                                PropPubStrDimensionHashCode = PubPropDictionary[SegmentTag.Attribute("dimension").Value.Split(':')[1]],
+                                                PropPubStrDomain = SegmentTag.Value,
+                                                PropPubStrDomainMember = (SegmentTag.HasElements) ? SegmentTag.Elements().First().Name.LocalName : null,
 
                                             });
                                 }
                                 catch (Exception ex)
                                 {
-                                    logger.Error(ex, "ClsCustomRendrening: Element name = {name}", SgmentTag.Attribute("dimension").Value.Split(':')[1]);
+                                    logger.Error(ex, "ClsCustomRendrening: Element name = {name}", SegmentTag.Attribute("dimension").Value.Split(':')[1]);
                                 }
                             }
                             else
@@ -696,18 +696,18 @@ namespace WelmeTro
                                 // For an explicit member, a dimension missing from the dictionary
                                 // is only logged, and the member is still added with code 0. A
                                 // typed member with an unknown dimension is dropped instead.
-                                if (!PubPropDictionary.TryGetValue(SgmentTag.Attribute("dimension").Value.Split(':')[1], out dimHashCode))
+                                if (!PubPropDictionary.TryGetValue(SegmentTag.Attribute("dimension").Value.Split(':')[1], out dimHashCode))
                                 {
-                                    logger.Error("ClsCustomRendrening: Element not found in dictionary, element name = {name}", SgmentTag.Attribute("dimension").Value.Split(':')[1]);
+                                    logger.Error("ClsCustomRendrening: Element not found in dictionary, element name = {name}", SegmentTag.Attribute("dimension").Value.Split(':')[1]);
                                 }
 
                                 ClsContext.PropPubLstDimDom.Add(
                                         new ClsDimDom
                                         {
-                                            PropPubStrDimension = SgmentTag.Attribute("dimension").Value.Split(':')[1],
+                                            PropPubStrDimension = SegmentTag.Attribute("dimension").Value.Split(':')[1],
                                             PropPubStrDimensionHashCode = dimHashCode,
-                                            PropPubStrDomain = SgmentTag.Value.Split(':')[1],
-                                            PropPubStrDomainMember = (SgmentTag.HasElements) ? SgmentTag.Elements().First().Name.LocalName : null,
+                                            PropPubStrDomain = SegmentTag.Value.Split(':')[1],
+                                            PropPubStrDomainMember = (SegmentTag.HasElements) ? SegmentTag.Elements().First().Name.LocalName : null,
 
                                         });
                             }
