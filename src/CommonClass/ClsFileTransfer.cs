@@ -208,7 +208,7 @@ namespace CommonClass
 
                                 if (!string.IsNullOrEmpty(username) && !string.IsNullOrEmpty(password) && !string.IsNullOrEmpty(domainName))
                                 {
-                                    using (new Minimod.Impersonator.Impersonator(username, domainName, password))
+                                    using (new Impersonator(username, domainName, password))
                                     {
                                         // With credentials the file is moved, which removes the
                                         // source, and Move throws if the target exists. Without
