@@ -71,18 +71,18 @@ namespace CommonClass
             //array for borrower name
             string[,] bNameArray = new string[mItems.Count(), 2];
 
-            int index1 = 0;
-            int index12 = 0;
+            int rowIndex = 0;
+            int columnIndex = 0;
             //assigning the values in the 2d array
             foreach (XElement e in mItems)
             {
                 foreach (XAttribute at in e.Attributes())
                 {
-                    bNameArray[index1, index12] = at.Value.ToString();
-                    index12++;
+                    bNameArray[rowIndex, columnIndex] = at.Value.ToString();
+                    columnIndex++;
                 }
-                index12 = 0;
-                index1++;
+                columnIndex = 0;
+                rowIndex++;
             }
             foreach (XElement el in items)
             {
@@ -138,18 +138,18 @@ namespace CommonClass
             //array for group name
             string[,] bNameArray = new string[mItems.Count(), 2];
 
-            int index1 = 0;
-            int index12 = 0;
+            int rowIndex = 0;
+            int columnIndex = 0;
             //assigning the values in the 2d array
             foreach (XElement e in mItems)
             {
                 foreach (XAttribute at in e.Attributes())
                 {
-                    bNameArray[index1, index12] = at.Value.ToString();
-                    index12++;
+                    bNameArray[rowIndex, columnIndex] = at.Value.ToString();
+                    columnIndex++;
                 }
-                index12 = 0;
-                index1++;
+                columnIndex = 0;
+                rowIndex++;
             }
             foreach (XElement el in items)
             {
@@ -233,18 +233,18 @@ namespace CommonClass
             //array for industry name
             string[,] bNameArray = new string[mItems.Count(), 2];
 
-            int index1 = 0;
-            int index12 = 0;
+            int rowIndex = 0;
+            int columnIndex = 0;
             //assigning the values in the 2d array
             foreach (XElement e in mItems)
             {
                 foreach (XAttribute at in e.Attributes())
                 {
-                    bNameArray[index1, index12] = at.Value.ToString();
-                    index12++;
+                    bNameArray[rowIndex, columnIndex] = at.Value.ToString();
+                    columnIndex++;
                 }
-                index12 = 0;
-                index1++;
+                columnIndex = 0;
+                rowIndex++;
             }
             foreach (XElement el in items)
             {
