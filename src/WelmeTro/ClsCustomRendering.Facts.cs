@@ -62,8 +62,8 @@ namespace WelmeTro
                         contextref.PropPubStrFromDate = ContextRefValue[2];
                         for (int i = 3; i < ContextRefValue.Length; i++)
                         {
-                            if (!FactItem.Attribute("contextRef").Value.Split('_')[i].Contains("OOOOOOOO"))
-                                DimDomLst.Add(new ClsDimDom { PropPubStrDimension = "", PropPubStrDimensionHashCode = 0, PropPubStrDomain = FactItem.Attribute("contextRef").Value.Split('_')[i], PropPubStrDomainMember = "" });
+                            if (!ContextRefValue[i].Contains("OOOOOOOO"))
+                                DimDomLst.Add(new ClsDimDom { PropPubStrDimension = "", PropPubStrDimensionHashCode = 0, PropPubStrDomain = ContextRefValue[i], PropPubStrDomainMember = "" });
                         }
                     }
                     contextref.PropPubUnit = FactItem.Attribute("unitRef") != null ? FactItem.Attribute("unitRef").Value : "";
